@@ -1,0 +1,15 @@
+/*
+ * Marker component with no behaviour; its Start and Update are empty.
+ */
+using UnityEngine;
+
+public class RespawnPoint : MonoBehaviour {
+	// Use this for initialization
+	void Start () {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+}
