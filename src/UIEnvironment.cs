@@ -353,6 +353,7 @@ public class UIEnvironment : MonoBehaviour {
 
     private void GetEnvironmentButtonInfoFromLine(string line)
     {
+        string listedBase = string.Empty;
         string[] keyValues = line.Split(';');
         foreach (string kValue in keyValues)
         {
@@ -364,7 +365,7 @@ public class UIEnvironment : MonoBehaviour {
                     envTag = kv[1];
                     break;
                 case "LevelBase":
-                    levelBase = kv[1];
+                    listedBase = kv[1];
                     break;
                 case "Desc":
                     desc = kv[1];
@@ -381,9 +382,8 @@ public class UIEnvironment : MonoBehaviour {
            
         }
 
-        //Uses levelBase variable!!
-        //Gets rooms count from levelBase file
-        GetEnviromentsRoomCount(levelBase);
+        //Gets rooms count from the listed file's levelBase file
+        GetEnviromentsRoomCount(listedBase);
     }
 
     private void GetEnviromentsRoomCount(string levelBase)

@@ -469,7 +469,6 @@ public class UIExperiment : MonoBehaviour
                     {
                         canvasNewExperiment.enabled = true;
                     });
-                    InitExperimentCreateCanvas();
                     break;
                 case "ButtonDuplicate":
                     buttonDuplicate = button;

@@ -132,6 +132,7 @@ public class UIMainMenu : MonoBehaviour {
         canvasExperiment.enabled = false;
         canvasEnvironment.enabled = false;
         canvasAbout.enabled = false;
+        canvasOptions.enabled = false;
 
         canvasQuickTour.enabled = true;
         selectedMenu = SelectedMenu.none;

@@ -1703,9 +1703,9 @@ public class UIOrderOfEnvironments : MonoBehaviour
                 if (type == Type.Test)
                 {
                     string[] args = dictElemInfo[obj].Split(',');
-                    string envId = dictTestRefToEnv[obj];
-                    args[2] = envId;
+                    args[2] = listEnvs.IndexOf(dictTestRefToEnv[obj]).ToString();
                     elements += (type + "=" + string.Join(",", args));
+                    lastGroup = false;
                 }
                 else
                 {
