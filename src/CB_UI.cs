@@ -19,7 +19,7 @@ public class CB_UI : VRGUI
 	private bool showIntro, showOutro, showObjSelectInfo, showConfirmDiag,
 				fadeIn, checkForIsFading, displayCrosshair;
 	
-	private ScreenFadeOut[] screenFadeOut;
+	private FM_ScreenFadeOut[] screenFadeOut;
 	
 	private string introText = "Welcome to experiment!\n Press LMB to continue.";
 	private string outroText = "Experiment is finished.\nPress any key to continue.";
@@ -35,7 +35,7 @@ public class CB_UI : VRGUI
 	
 	private void Awake ()
 	{
-		screenFadeOut = FindObjectsOfType<ScreenFadeOut> ();
+		screenFadeOut = FindObjectsOfType<FM_ScreenFadeOut> ();
 		util = FindObjectOfType<CB_Utility> ();
 		lvlCtrl = FindObjectOfType<CB_LevelController> ();
 		inputCtlr = FindObjectOfType<CB_InputController> ();
@@ -166,7 +166,7 @@ public class CB_UI : VRGUI
 		if (fadeIn)
 		{
 			fadeIn = false;
-			foreach (ScreenFadeOut fade in screenFadeOut)
+			foreach (FM_ScreenFadeOut fade in screenFadeOut)
 			{
 				StartCoroutine (fade.FadeOut ());
 			}
@@ -178,7 +178,7 @@ public class CB_UI : VRGUI
 			Debug.Log ("Changing level!");
 			checkForIsFading = false;
 			lvlCtrl.LoadNextLevel ();
-			foreach (ScreenFadeOut fade in screenFadeOut)
+			foreach (FM_ScreenFadeOut fade in screenFadeOut)
 			{
 				StartCoroutine (fade.FadeIn ());
 			}

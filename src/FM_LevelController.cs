@@ -25,19 +25,19 @@ public class FM_LevelController : MonoBehaviour
 	private int currentEnv;
 	private int envCount;
 	private int environmentNumber;
-	private InputController inputCtrl;
-	private UI UI;
-	private Utility util;
-	private SaveResults saveResults;
+	private FM_InputController inputCtrl;
+	private FM_UI UI;
+	private FM_Utility util;
+	private FM_SaveResults saveResults;
 	private static Dictionary<string, int> bn;
 
 	// Use this for initialization
 	void Awake()
 	{
-		inputCtrl = FindObjectOfType<InputController>();
-		UI = FindObjectOfType<UI>();
-		util = FindObjectOfType<Utility>();
-		saveResults = FindObjectOfType<SaveResults>();
+		inputCtrl = FindObjectOfType<FM_InputController>();
+		UI = FindObjectOfType<FM_UI>();
+		util = FindObjectOfType<FM_Utility>();
+		saveResults = FindObjectOfType<FM_SaveResults>();
 
 		roomLoad = GetComponentInChildren<RoomLoad>();
 	}

@@ -31,7 +31,7 @@ public class FM_Utility : MonoBehaviour {
 	private string textIntro;
 	private string textOutro;
 	private string textTag;
-	private string pathExperiments = "Experiments\\";
+	private string pathExperiments = "Experiments/";
 
 	private FM_LevelController lvlCtrl;
 
@@ -69,7 +69,7 @@ public class FM_Utility : MonoBehaviour {
 	private void InitVariables() {
 		string testFile = SharedVariables.fileNameExperiment;
 		testMode = SharedVariables.testModeActivated;
-		// With no experiment chosen, Experiments\1.exp is used.
+		// With no experiment chosen, Experiments/1.exp is used.
 		if (testFile == null) {
 			testFile = "1.exp";
 		}

@@ -58,10 +58,10 @@ public class UI : VRGUI
 	public GUISkin skin;
 	public Texture2D crosshairTexture;
 
-	InputController inputCtlr;
-	LevelController lvlCtrl;
-	Utility util;
-	ScreenFadeOut[] screenFadeOut;
+	FM_InputController inputCtlr;
+	FM_LevelController lvlCtrl;
+	FM_Utility util;
+	FM_ScreenFadeOut[] screenFadeOut;
 
 	private string introText = "Welcome to experiment!\n Press LMB to continue.";
 	private string outroText = "Experiment is finished.\nPress any key to continue.";
@@ -80,10 +80,10 @@ public class UI : VRGUI
 	// Use this for initialization
 	void Awake()
 	{
-		screenFadeOut = FindObjectsOfType<ScreenFadeOut>();
-		util = FindObjectOfType<Utility>();
-		lvlCtrl = FindObjectOfType<LevelController>();
-		inputCtlr = FindObjectOfType<InputController>();
+		screenFadeOut = FindObjectsOfType<FM_ScreenFadeOut>();
+		util = FindObjectOfType<FM_Utility>();
+		lvlCtrl = FindObjectOfType<FM_LevelController>();
+		inputCtlr = FindObjectOfType<FM_InputController>();
 
 	}
 
@@ -91,7 +91,7 @@ public class UI : VRGUI
 	{
 		if(util.Intro)
 		{
-			inputCtlr.EndType2 = InputController.EndType.intro;
+			inputCtlr.EndType2 = FM_InputController.EndType.intro;
 			inputCtlr.IsReadyForNextLvl = true;
 			inputCtlr.IsLevelEnd = true;
 		}
@@ -136,17 +136,17 @@ public class UI : VRGUI
 		{
 			switch(inputCtlr.EndType2)
 			{
-			case InputController.EndType.normal:
+			case FM_InputController.EndType.normal:
 				string el = levelEndTextPart1 + levelEndTextPart2;
 				GUI.Label(new Rect(Screen.width / 2 - 240, Screen.height / 2 - 100, 680, 200), el);
 				break;
-			case InputController.EndType.time:
+			case FM_InputController.EndType.time:
 				GUI.Label(new Rect(Screen.width / 2 - 240, Screen.height / 2 - 100, 680, 200), levelEndText3);
 				break;
-			case InputController.EndType.skipped:
+			case FM_InputController.EndType.skipped:
 				GUI.Box(new Rect(Screen.width / 2 - 240, Screen.height / 2 - 100, 680, 200), levelEndText4);
 				break;
-			case InputController.EndType.intro:
+			case FM_InputController.EndType.intro:
 				GUI.Label(new Rect(Screen.width / 2 - 660 / 2, Screen.height / 2 - 250, 600, 340), introText);
 				break;
 			}
@@ -202,7 +202,7 @@ public class UI : VRGUI
 			{
 				showConfirmDiag = false;
 				inputCtlr.IsConfirmKeyPressed = false;
-				inputCtlr.EndType2 = InputController.EndType.normal;
+				inputCtlr.EndType2 = FM_InputController.EndType.normal;
 				inputCtlr.IsReadyForNextLvl = true;
 				inputCtlr.IsLevelEnd = true;
 			}
@@ -229,7 +229,7 @@ public class UI : VRGUI
 		if(fadeIn)
 		{
 			fadeIn = false;
-			foreach(ScreenFadeOut sfO in screenFadeOut)
+			foreach(FM_ScreenFadeOut sfO in screenFadeOut)
 				StartCoroutine(sfO.FadeOut());
 			checkForIsFading = true;
 		}
@@ -239,7 +239,7 @@ public class UI : VRGUI
 			Debug.Log("Changing level!");
 			checkForIsFading = false;
 			lvlCtrl.LoadNextLevel();
-			foreach(ScreenFadeOut sfO in screenFadeOut)
+			foreach(FM_ScreenFadeOut sfO in screenFadeOut)
 				StartCoroutine(sfO.FadeIn());
 		}
 	}

@@ -786,7 +786,7 @@ public class UI_levEditor : MonoBehaviour
     {
         Debug.Log("Save level");
         gPanelFileMenu.SetActive(false);
-        saveLevel.Save(env: envName);
+        saveLevel.Save(levelName: envName);
         ToggleLevelSaved(isSaved: true);
     }
 
@@ -828,7 +828,7 @@ public class UI_levEditor : MonoBehaviour
         // Ask user if they are sure they want to exit the level editor
         if (!isAllChangesSaved || confirm) {
             popUpExit.OpenPopUp(title: "Warning!", 
-                infomsg: "Exit to Main Menu without saving?");
+                desc: "Exit to Main Menu without saving?");
         }
         else {
             Application.LoadLevel("MainMenu");

@@ -101,7 +101,11 @@ namespace UnityEngine
         public Mesh mesh;
     }
 
-    public sealed class Mesh : Object { }
+    public sealed class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0];
+        public int[] triangles = new int[0];
+    }
 
     public sealed class Shader : Object
     {

@@ -3,9 +3,9 @@ using UnityEngine.VR;
 using System.Collections.Generic;
 using System.Linq;
 
-public class Utility : MonoBehaviour
+public class CB_Utility : MonoBehaviour
 {
-	string pathExperiments = "Experiments\\";
+	string pathExperiments = "Experiments/";
 
 	bool testMode;
 
@@ -27,7 +27,7 @@ public class Utility : MonoBehaviour
 	string textOutro;
 	string textTag; //optional..
 
-	LevelController lvlCtrl;
+	CB_LevelController lvlCtrl;
 
 	// dictionary with benchmark
 	static Dictionary<string, int> bm;
@@ -38,7 +38,7 @@ public class Utility : MonoBehaviour
 		Debug.Log("VR device/enabled: " + VRSettings.loadedDevice + "/" + VRSettings.enabled);
 		Debug.Log(VRSettings.enabled);
 
-		lvlCtrl = FindObjectOfType<LevelController>();
+		lvlCtrl = FindObjectOfType<CB_LevelController>();
 		InitVariables();
 
 		
