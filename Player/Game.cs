@@ -1,6 +1,8 @@
 // Sets the program up as a Unity build would be: the scenes it holds (one builder each), the
 // shaders and the placeholder resources; then loads MainMenu.
+using System;
 using System.Globalization;
+using System.IO;
 using UnityEngine;
 
 namespace Player
@@ -13,12 +15,25 @@ namespace Player
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Host.Reset();
+            ShipData();
             Commands.quit = false;
             Shader.Register("Standard", "Transparent/Diffuse", "Outlined/Silhouetted Bumped Diffuse");
             Placeholders.Register();
             Host.RegisterScene("MainMenu", Scenes.MainMenu.Build);
             Host.LoadScene("MainMenu");
             Host.Frame();
+        }
+
+        /// Puts the data files that ship with the program (Data/) into the working folder, where a
+        /// Unity build keeps them beside its executable; files already there stay as they are.
+        static void ShipData() {
+            string data = Path.Combine(AppContext.BaseDirectory, "Data");
+            foreach (string file in Directory.GetFiles(data, "*", SearchOption.AllDirectories)) {
+                string target = Path.GetRelativePath(data, file);
+                if (File.Exists(target)) continue;
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
         }
     }
 }

@@ -11,8 +11,17 @@ namespace UnityEngine
         [System.NonSerialized] internal Transform parentT;
         [System.NonSerialized] internal List<Transform> children = new List<Transform>();
         public Vector3 localPosition = Vector3.zero;
-        public Quaternion localRotation = Quaternion.identity;
+        Quaternion localRot = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
+
+        /// Kept of unit length, as Unity keeps it (files store rotations to one decimal).
+        public Quaternion localRotation {
+            get { return localRot; }
+            set {
+                float n = (float)System.Math.Sqrt(value.x * value.x + value.y * value.y + value.z * value.z + value.w * value.w);
+                localRot = n < 1e-6f ? Quaternion.identity : new Quaternion(value.x / n, value.y / n, value.z / n, value.w / n);
+            }
+        }
 
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
         public Transform root { get { return parentT == null ? this : parentT.root; } }
