@@ -19,7 +19,10 @@ namespace Player
             Commands.quit = false;
             Shader.Register("Standard", "Transparent/Diffuse", "Outlined/Silhouetted Bumped Diffuse");
             Placeholders.Register();
-            Host.RegisterScene("MainMenu", Scenes.MainMenu.Build);
+            // every builder in Player.Scenes makes the scene of its class's name
+            foreach (Type t in typeof(Game).Assembly.GetTypes())
+                if (t.Namespace == "Player.Scenes" && t.GetMethod("Build") != null)
+                    Host.RegisterScene(t.Name, (Action)Delegate.CreateDelegate(typeof(Action), t.GetMethod("Build")));
             Host.LoadScene("MainMenu");
             Host.Frame();
         }
