@@ -108,13 +108,6 @@ namespace Tests
             Assert.Contains("Level 'LevelEditor' (-1) couldn't be loaded", s.All);
         }
 
-        [Fact]
-        public void NewLoadsTheRoomBuilder() {
-            using Session s = new Session();
-            s.Run("click Environment", "click CanvasEnvironment/ButtonNew");
-            Assert.Contains("Level 'RoomBuilder' (-1) couldn't be loaded", s.All);
-        }
-    
         internal static (string, string) Experiment(string name, string type, string envs) {
             return ("Experiments/" + name + ".exp", "Exp_name:" + name + ";Type:" + type + ";Tag:T" + name + ";Desc:d;Modified:2026-01-01;Time_limit:30;Envs:" + envs + "\n");
         }

@@ -186,7 +186,12 @@ namespace UnityEngine
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 
-        internal static string F1(float f) { return f.ToString("F1", CultureInfo.InvariantCulture); }
+        /// One decimal, invariant culture; a value that rounds to zero prints "0.0" whatever its sign,
+        /// as Unity's runtime prints it.
+        internal static string F1(float f) {
+            string s = f.ToString("F1", CultureInfo.InvariantCulture);
+            return s == "-0.0" ? "0.0" : s;
+        }
         internal static float Wrap360(double radians) {
             double d = radians * 180.0 / Math.PI;
             d %= 360.0;
