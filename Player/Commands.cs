@@ -32,11 +32,7 @@ namespace Player
         static void Run(string verb, List<string> a, string line) {
             switch (verb) {
                 case "click":
-                    Widget<Button>(a[0], b => {
-                        EventSystem.current?.SetSelectedGameObject(b.gameObject);
-                        Host.PointerOverUI(true);
-                        b.onClick.Invoke();
-                    });
+                    Widget<Button>(a[0], b => { Select(b); b.onClick.Invoke(); });
                     break;
                 case "type":
                     string text = a.Count > 1 ? string.Join(" ", a.Skip(1)) : "";
@@ -49,15 +45,15 @@ namespace Player
                 case "toggle":
                     bool on = a[1] == "on";
                     if (!on && a[1] != "off") throw new FormatException();
-                    Widget<Toggle>(a[0], t => { Host.PointerOverUI(true); t.isOn = on; });
+                    Widget<Toggle>(a[0], t => { Select(t); t.isOn = on; });
                     break;
                 case "slide":
                     float v = float.Parse(a[1], Inv);
-                    Widget<Slider>(a[0], s => { s.value = v; });
+                    Widget<Slider>(a[0], s => { Select(s); s.value = v; });
                     break;
                 case "pick":
                     int index = int.Parse(a[1], Inv);
-                    Widget<Dropdown>(a[0], d => { d.value = index; });
+                    Widget<Dropdown>(a[0], d => { Select(d); d.value = index; });
                     break;
                 case "color":
                     Color c = new Color(float.Parse(a[1], Inv), float.Parse(a[2], Inv), float.Parse(a[3], Inv));
@@ -108,6 +104,12 @@ namespace Player
                     Say("player: no such command: " + verb);
                     break;
             }
+        }
+
+        /// A widget clicked becomes the selected object, with the pointer over it for that frame.
+        static void Select(Component widget) {
+            EventSystem.current?.SetSelectedGameObject(widget.gameObject);
+            Host.PointerOverUI(true);
         }
 
         static KeyCode Key(string name) {

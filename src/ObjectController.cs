@@ -366,7 +366,6 @@ public class ObjectController : MonoBehaviour {
                 if (selectedObj && objectToDelete.GetInstanceID() == selectedObj.GetInstanceID()) {
                     DeselectObject();
                 }
-                objNr--;
                 dictObjPrefabNames.Remove(objectToDelete.name);
                 dictObjOriginalColor.Remove(objectToDelete.name);
                 dictObjOriginalPos.Remove(objectToDelete.name);
@@ -390,7 +389,6 @@ public class ObjectController : MonoBehaviour {
         if (shouldDelete && isObjSelected) {
             ToggleObjSelectedVars();
             UI.ToggleLevelSaved(false);
-            objNr--;
             UI.TestObjectCB(false);
 
             //remove values of selected obj

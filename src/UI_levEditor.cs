@@ -1290,12 +1290,14 @@ public class UI_levEditor : MonoBehaviour
             switch(b.name) {
                 case "ListenButton":            // Listen button, also works as stop button
                     listenButton = b;
+                    listenButton.onClick.RemoveAllListeners();
                     if (audioBool) {
                         listenButton.onClick.AddListener(turnOnAudioTest);
                     }
                     break;
                 case "SelectButton":            // Select button for changing audio of object
                     selectButton = b;
+                    selectButton.onClick.RemoveAllListeners();
                     if (audioBool) {
                         selectButton.onClick.AddListener(selectChosenAudio);
                     }

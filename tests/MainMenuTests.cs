@@ -105,7 +105,7 @@ namespace Tests
             Assert.Equal("b.lvl", SharedVariables.fileNameLevel);
             Assert.True(SharedVariables.testModeActivated);
             Assert.Equal(SharedVariables.EditorType.levelEditor, SharedVariables.editorType);
-            Assert.Contains("Level 'LevelEditor' (-1) couldn't be loaded", s.All);
+            Assert.Equal("LevelEditor", Host.SceneName);
         }
 
         internal static (string, string) Experiment(string name, string type, string envs) {

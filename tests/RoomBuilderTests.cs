@@ -121,7 +121,7 @@ namespace Tests
             s.Run("click ButtonBuild", "click UIRoomBuilder/ButtonSave", "click CanvasPopUpSave/ButtonSaveAndEdit");
             Assert.True(s.Exists("Levels/house0.lvl"));
             Assert.Equal("house0.lvl", SharedVariables.fileNameLevel);
-            Assert.Contains("Level 'LevelEditor' (-1) couldn't be loaded", s.All);
+            Assert.Equal("LevelEditor", Host.SceneName);
         }
 
         [Fact]
