@@ -191,13 +191,13 @@ namespace Tests
         [Fact]
         public void RunAndTestLoadTheExperimentsScene() {
             using Session s = new Session(Experiment("x", "CB", "{}"), Experiment("y", "MEM", "{}"));
-            s.Run("click Experiment", "click Tx", "click ButtonTest");
-            Assert.Equal("x.exp", SharedVariables.fileNameExperiment);
-            Assert.True(SharedVariables.testModeActivated);
-            Assert.Contains("Level 'CBExp' (-1) couldn't be loaded", s.All);
-            s.Run("click Ty", "click ButtonRun");
+            s.Run("click Experiment", "click Ty", "click ButtonRun");
             Assert.False(SharedVariables.testModeActivated);
             Assert.Contains("Level 'MEMExp' (-1) couldn't be loaded", s.All);
+            s.Run("click Tx", "click ButtonTest");
+            Assert.Equal("x.exp", SharedVariables.fileNameExperiment);
+            Assert.True(SharedVariables.testModeActivated);
+            Assert.Equal("CBExp", Host.SceneName);
         }
     }
 }

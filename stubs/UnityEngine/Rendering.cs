@@ -1,6 +1,6 @@
 // Stand-in for Unity's cameras, renderers, materials, textures, immediate-mode GUI, GL, Gizmos,
 // text meshes, lights and audio. Nothing is drawn: values are held, and what a user could read
-// (GUI labels, text meshes) is kept for the Player to print.
+// (GUI labels, drawn textures by name, text meshes) is kept for the Player to print.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -226,9 +226,10 @@ namespace UnityEngine
 
         public static void Label(Rect position, string text) { if (!string.IsNullOrEmpty(text)) labels.Add(text); }
         public static void Box(Rect position, string text) { if (!string.IsNullOrEmpty(text)) labels.Add(text); }
-        public static void DrawTexture(Rect position, Texture image) { }
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
+        /// A drawn texture is remembered by its name, as "texture NAME".
+        public static void DrawTexture(Rect position, Texture image) { if (image != null) labels.Add("texture " + image.name); }
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { DrawTexture(position, image); }
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { DrawTexture(position, image); }
     }
 
     public static class GL
