@@ -46,8 +46,8 @@ namespace Player
             return slot;
         }
 
-        /// An object: a box standing on its origin, with a slot at its base and, for ground
-        /// objects, a slot on top for a small one.
+        /// An object: a box standing on its origin, with a slot at its base and, for chairs and
+        /// tables, a slot on top for a small one.
         static Unit Object(string name, bool isSmall) {
             GameObject go = new GameObject(name, typeof(MeshRenderer), typeof(BoxCollider));
             float size = isSmall ? 0.2f : 0.8f;
@@ -62,7 +62,7 @@ namespace Player
             unit.smallObject = isSmall;
             unit.groundObject = !isSmall;
             Slot("Base", go.transform, Vector3.zero, tag, false);
-            if (!isSmall) Slot("Top", go.transform, new Vector3(0, size, 0), "small", true);
+            if (name == "Chair" || name == "Table") Slot("Top", go.transform, new Vector3(0, size, 0), "small", true);
             Host.RegisterResource("LevelObjects/" + name, go);
             return unit;
         }

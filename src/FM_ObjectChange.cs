@@ -111,8 +111,8 @@ public class FM_ObjectChange : MonoBehaviour
 	Dictionary<String,List<GameObject>> roomlamps;
 	bool spacedisabled;
     /// <summary>
-    /// Index into telegates of the next gate; when it reaches telegates.Count, MoveNextRoom loads
-    /// the menu scene instead of teleporting.
+    /// Index into telegates of the next gate; when it reaches telegates.Count, MoveNextRoom starts
+    /// the fade to the results instead of teleporting.
     /// </summary>
     private int telenr;
 	public bool teleenabled;
@@ -228,17 +228,17 @@ public class FM_ObjectChange : MonoBehaviour
 	}
 
     /// <summary>
-    /// Sets the flag once Time.time is more than two seconds past the limit; for example, with a
-    /// TimeLimit of 60 it turns true after 62.
+    /// Sets the flag once the scene has run more than two seconds past the limit; for example,
+    /// with a TimeLimit of 60 it turns true after 62.
     /// </summary>
     private void Checkfor()
     {
         float time = util.TimeLimit;
-        if (time < (Time.time - 2f))
+        if (time < (Time.timeSinceLevelLoad - 2f))
         {
             mapchange = true;
         }
-        else if (time == Time.time)
+        else if (time == Time.timeSinceLevelLoad)
         {
             mapchange = false;
         }
@@ -428,7 +428,7 @@ public class FM_ObjectChange : MonoBehaviour
 	}
 	
     /// <summary>
-    /// Runs the change phase once, on the first frame Time.time passes the limit. Setting
+    /// Runs the change phase once, on the first frame the scene's time passes the limit. Setting
     /// recallstage then routes every later frame to Selection.
     /// </summary>
     void Change()
@@ -438,7 +438,7 @@ public class FM_ObjectChange : MonoBehaviour
         if (recallstage)
 	    {
 	         Selection();   
-		}else if (time < Time.time)
+		}else if (time < Time.timeSinceLevelLoad)
 		{
 			 Debug.LogError("aeg otsas");
 			 spacepressed = true;
@@ -1142,7 +1142,7 @@ public class FM_ObjectChange : MonoBehaviour
 
     /// <summary>
     /// The first call collects the gates. Each call while teleenabled is set moves the player to
-    /// the next gate, or loads the menu after the last one.
+    /// the next gate, or after the last one hands over to FM_UI's fade, which saves the answers.
     /// </summary>
     void MoveNextRoom()
     {
@@ -1169,11 +1169,11 @@ public class FM_ObjectChange : MonoBehaviour
         if (teleenabled)
         {
             // Example: with 3 gates, the first three enabled calls teleport to gates 0, 1 and 2,
-            // and the fourth loads Mainmenu.
+            // and the fourth starts the fade to the results.
             if (telenr == telegates.Count)
             {
                 Debug.Log("ruumid otsas");
-				Networking.LoadLevel("Mainmenu");
+				FUI.FadeIn = true;
             }
             else
             {

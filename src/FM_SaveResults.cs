@@ -44,6 +44,8 @@ public class FM_SaveResults : MonoBehaviour {
 		util = FindObjectOfType<FM_Utility> ();
 		levelCtrl = FindObjectOfType<FM_LevelController> ();
 		objChanges = FindObjectOfType<FM_ObjectChange> ();
+		results = new string[util.LevelsCount];
+		expTag = util.TextTag;
 		// Session stamp as two-digit year, month and day, then hour.minute.second with dots; it
 		// holds no commas, so it stays in one CSV column.
 		startTime = string.Format ("{0:yy-MM-dd HH.mm.ss}", DateTime.Now);
