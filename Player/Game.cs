@@ -17,7 +17,7 @@ namespace Player
             Host.Reset();
             ShipData();
             Commands.quit = false;
-            Shader.Register("Standard", "Transparent/Diffuse", "Outlined/Silhouetted Bumped Diffuse");
+            Shader.Register("Standard", "Transparent/Diffuse", "Outlined/Silhouetted Bumped Diffuse", "Unlit/Color");
             Placeholders.Register();
             // every builder in Player.Scenes makes the scene of its class's name
             foreach (Type t in typeof(Game).Assembly.GetTypes())

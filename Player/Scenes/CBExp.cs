@@ -23,7 +23,7 @@ namespace Player.Scenes
             CB_ObjectChanges changes = new GameObject("ObjectChanges").AddComponent<CB_ObjectChanges>();
             changes.transdiffShader = Shader.Find("Transparent/Diffuse");
             changes.outlineShader = Shader.Find("Outlined/Silhouetted Bumped Diffuse");
-            changes.selectedObjShader = new Shader { name = "Unlit/Color" };
+            changes.selectedObjShader = Shader.Find("Unlit/Color");
             changes.UIAnchor = anchor;
             changes.framesToToggle = 15;
 
