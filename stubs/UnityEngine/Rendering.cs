@@ -267,7 +267,6 @@ namespace UnityEngine
     {
         readonly string path;
         public WWW(string url) { path = url.StartsWith("file://", StringComparison.Ordinal) ? url.Substring(7) : url; }
-        public bool isDone { get { return true; } }
         public AudioClip audioClip {
             get { return File.Exists(path) ? new AudioClip { name = Path.GetFileNameWithoutExtension(path) } : null; }
         }

@@ -53,27 +53,17 @@ namespace UnityEngine
             parentT.children.Remove(this);
             parentT.children.Insert(0, this);
         }
-        public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
-
-        public Transform Find(string path) {
-            Transform t = this;
-            foreach (string part in path.Split('/')) {
-                t = t.children.Find(c => c.name == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
 
         Vector3 LocalToParent(Vector3 p) { return localPosition + localRotation * Vector3.Scale(localScale, p); }
         Vector3 ParentToLocal(Vector3 p) {
             Vector3 q = Quaternion.Inverse(localRotation) * (p - localPosition);
             return new Vector3(Div(q.x, localScale.x), Div(q.y, localScale.y), Div(q.z, localScale.z));
         }
-        public Vector3 TransformPoint(Vector3 p) {
+        internal Vector3 TransformPoint(Vector3 p) {
             Vector3 q = LocalToParent(p);
             return parentT == null ? q : parentT.TransformPoint(q);
         }
-        public Vector3 InverseTransformPoint(Vector3 p) {
+        internal Vector3 InverseTransformPoint(Vector3 p) {
             return ParentToLocal(parentT == null ? p : parentT.InverseTransformPoint(p));
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
@@ -87,7 +77,6 @@ namespace UnityEngine
             set { localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale {
             get { return parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale); }
         }

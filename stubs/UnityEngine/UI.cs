@@ -60,7 +60,6 @@ namespace UnityEngine.UI
             foreach (Toggle t in toggles.ToArray())
                 if (t != on && t.isOn) t.isOn = false;
         }
-        public bool AnyTogglesOn() { return toggles.Exists(t => t.isOn); }
     }
 
     public class Toggle : Selectable
