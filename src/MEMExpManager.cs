@@ -40,7 +40,7 @@ public class MEMExpManager : MonoBehaviour
     private GameObject textElemInst;
     /// <summary>
     /// CSV column row, appended only when the results folder for a tag is first created, so each
-    /// General Results.log starts with this header.
+    /// General results.log starts with this header.
     /// </summary>
     private const string header = "Subject ID, Experiment Started, Environment, Order, Test Type, Score, N of Distractors, Testing Elapsed, N of True Hits,N of False Alarms, N of Misses, N of Correct Rejection\r\n";
 
@@ -229,7 +229,7 @@ public class MEMExpManager : MonoBehaviour
             if (!Directory.Exists("Results/Test/" + textTag + "/"))
             {
                 Directory.CreateDirectory("Results/Test/" + textTag + "/");
-                System.IO.File.AppendAllText("Results/Test/" + textTag + "/" + textTag + " - General Results.log", header);
+                System.IO.File.AppendAllText("Results/Test/" + textTag + "/" + textTag + " - General results.log", header);
             }
             
         }
@@ -238,7 +238,7 @@ public class MEMExpManager : MonoBehaviour
             if (!Directory.Exists("Results/Main/" + textTag + "/"))
             {
                 Directory.CreateDirectory("Results/Main/" + textTag + "/");
-                System.IO.File.AppendAllText("Results/Main/" + textTag + "/" + textTag + " - General Results.log", header);
+                System.IO.File.AppendAllText("Results/Main/" + textTag + "/" + textTag + " - General results.log", header);
             }
         }
 
@@ -406,10 +406,8 @@ public class MEMExpManager : MonoBehaviour
             //rename anchor, not optimal but works now for the Unity 5.2.0f4
             GameObject anchor = GameObject.FindGameObjectWithTag("UIAnchor");
             Debug.Log("Anchor: " + anchor);
-            // A new YesNo component is added for every RecYN test, and GetComponentInChildren then
-            // fetches one to configure.
-            player.AddComponent<YesNo>();
-            YesNo controller = player.GetComponentInChildren<YesNo>();
+            // A new YesNo component is added for every RecYN test, and that new one is configured.
+            YesNo controller = player.AddComponent<YesNo>();
             
             //rename anchor, not optimal but works now for the Unity 5.2.0f4
             controller.UIAnchor = anchor.transform;
@@ -463,8 +461,7 @@ public class MEMExpManager : MonoBehaviour
             //rename anchor, not optimal but works now for the Unity 5.2.0f4
             GameObject anchor = GameObject.FindGameObjectWithTag("UIAnchor");
             Debug.Log("Anchor: " + anchor.transform);
-            player.AddComponent<ForcedChoiceForObjectControl>();
-            ForcedChoiceForObjectControl controller2 = player.GetComponentInChildren<ForcedChoiceForObjectControl>();
+            ForcedChoiceForObjectControl controller2 = player.AddComponent<ForcedChoiceForObjectControl>();
             
 			controller2.UIAnchor = anchor.transform;
             controller2.expName = textExpName;
