@@ -69,7 +69,6 @@ public class playercontroller : MonoBehaviour {
 		}
 		
 		Vector3 rT = motion + new Vector3(0, verticalVelocity, 0);
-		rT = transform.rotation * rT;
 		characterController.Move(rT *Time.deltaTime);
 	}
 	
