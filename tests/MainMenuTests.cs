@@ -197,7 +197,7 @@ namespace Tests
             Assert.Contains("Level 'CBExp' (-1) couldn't be loaded", s.All);
             s.Run("click Ty", "click ButtonRun");
             Assert.False(SharedVariables.testModeActivated);
-            Assert.Contains("Level 'MEMExp' (-1) couldn't be loaded", s.All);
+            Assert.Contains("scene MEMExp", s.Run("show"));
         }
     }
 }
