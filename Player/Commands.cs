@@ -21,7 +21,7 @@ namespace Player
             List<string> args = Split(line);
             if (args.Count == 0) return;
             try {
-                Run(args[0], args.Skip(1).ToList(), line);
+                Run(args[0], args.Skip(1).ToList());
             } catch (FormatException) {
                 Say("player: cannot read the values of: " + line.Trim());
             } catch (ArgumentOutOfRangeException) {
@@ -29,7 +29,7 @@ namespace Player
             }
         }
 
-        static void Run(string verb, List<string> a, string line) {
+        static void Run(string verb, List<string> a) {
             switch (verb) {
                 case "click":
                     Widget<Button>(a[0], b => { Select(b); b.onClick.Invoke(); });
@@ -92,9 +92,11 @@ namespace Player
                     Frames(Count(a[0]));
                     break;
                 case "show":
+                    Frames(1);
                     Show();
                     break;
                 case "objects":
+                    Frames(1);
                     Objects(a.Count > 0 ? a[0] : null);
                     break;
                 case "quit":
