@@ -1,6 +1,6 @@
 // Builds widgets in code, as a scene would hold them: a canvas with named children.
 // A spec is "kind Name": button, text, input, toggle, slider, dropdown, list (a VerticalLayoutGroup),
-// row (a HorizontalLayoutGroup), image, rawimage, scrollbar, panel (an empty object).
+// rawimage, scrollbar, panel (an empty object).
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -43,8 +43,6 @@ namespace Player
                 case "dropdown": return Node(name, parent, typeof(Dropdown));
                 case "scrollbar": return Node(name, parent, typeof(Scrollbar));
                 case "list": return Node(name, parent, typeof(VerticalLayoutGroup));
-                case "row": return Node(name, parent, typeof(HorizontalLayoutGroup));
-                case "image": return Node(name, parent, typeof(Image));
                 case "rawimage": return Node(name, parent, typeof(RawImage));
                 case "panel": return Node(name, parent);
                 default: throw new ArgumentException("no widget kind " + kind);

@@ -51,7 +51,7 @@ namespace UnityEngine
         /// Registers a template that Resources.Load and LoadAll return under the given path.
         public static void RegisterResource(string path, GameObject template) { resources[path] = Template(template); }
 
-        public static void Log(string line) { Output(line); }
+        internal static void Log(string line) { Output(line); }
 
         internal static void Exception(Exception e) {
             if (e is System.Reflection.TargetInvocationException && e.InnerException != null) e = e.InnerException;
