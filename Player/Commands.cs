@@ -60,10 +60,10 @@ namespace Player
                     Widget<HSVPicker>(a[0], p => { p.currentColor = c; p.onValueChanged.Invoke(c); });
                     break;
                 case "key":
-                    KeyCode k = Key(a[0]);
-                    Host.PressKey(k);
+                    KeyCode[] chord = a[0].Split('+').Select(Key).ToArray();
+                    foreach (KeyCode k in chord) Host.PressKey(k);
                     Frames(1);
-                    Host.ReleaseKey(k);
+                    foreach (KeyCode k in chord) Host.ReleaseKey(k);
                     Frames(1);
                     break;
                 case "hold":
@@ -83,7 +83,8 @@ namespace Player
                     if (a.Count > 2) {
                         KeyCode button = KeyCode.Mouse0 + int.Parse(a[2], Inv);
                         Host.PressKey(button);
-                        Frames(1);
+                        // a click that hits no widget clears the UI selection
+                        Frames(1, () => EventSystem.current?.SetSelectedGameObject(null));
                         Host.ReleaseKey(button);
                     }
                     Frames(1);

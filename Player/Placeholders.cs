@@ -1,6 +1,7 @@
 // The placeholder resources: blank stand-ins for the project's art, registered under the paths the
 // scripts load them from (Resources.Load / LoadAll). Rooms are boxes with a floor, a ceiling, walls
-// with a doorway at each exit, and slots on the floor; objects are boxes with connection slots.
+// with a doorway at each exit, slots on the floor and a trigger box inside; objects are boxes with
+// connection slots.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -87,6 +88,14 @@ namespace Player
             generation.smallObjects = small;
 
             float w = 2, d = depth / 2;
+            // the overlap check of automatic building: a trigger box a little inside the walls, so
+            // that neighbours that only touch don't count, on a body that nothing moves
+            room.AddComponent<UnitCollisionList>();
+            BoxCollider bounds = room.AddComponent<BoxCollider>();
+            bounds.isTrigger = true;
+            bounds.center = new Vector3(0, Height / 2, 0);
+            bounds.size = new Vector3(4 - 0.4f, Height - 0.2f, depth - 0.4f);
+            room.AddComponent<Rigidbody>().isKinematic = true;
             Box("floor", room.transform, new Vector3(0, -0.05f, 0), new Vector3(4, 0.1f, depth));
             Box("ceiling", room.transform, new Vector3(0, Height + 0.05f, 0), new Vector3(4, 0.1f, depth));
             GameObject gate = new GameObject("TeleGate");

@@ -180,8 +180,15 @@ namespace Tests
         }
 
         [Fact]
+        public void TestViewStartsASoundWhenThePlayerIsNearAndInSight() {
+            using Session s = Open(Line("Radio", "radio", "(1.0, 0.0, 1.0)", "addedObject") + Line("StartPoint", "start", "(0.0, 1.0, -1.0)", "StartPoint"));
+            Assert.Contains("log: AUDIO STARTED", s.Run("click ButtonToggle3D", "wait 0.1"));
+        }
+
+        [Fact]
         public void TestViewSwapsCamerasAndCanvases() {
             using Session s = Open(Objects);
+            Assert.Contains("button ButtonToggle3D \"Show in 3D\"", s.Run("show"));
             string shown = s.Run("click ButtonToggle3D", "show");
             Assert.Contains("button ButtonToggle3D \"Edit in 3D\"", shown);
             Assert.DoesNotContain("[Add Layout]", shown);

@@ -43,6 +43,35 @@ namespace Tests
             Assert.All(open, e => Assert.Contains(open, o => o != e && o.transform.position == e.transform.position));
         }
 
+        /// The ground a room covers, from its floor.
+        static (Vector3, Vector3) Ground(GameObject room) {
+            BoxCollider floor = room.GetComponentsInChildren<BoxCollider>().Single(b => b.name == "floor");
+            Vector3 half = room.transform.rotation * (floor.size / 2);
+            half = new Vector3(System.Math.Abs(half.x), 0, System.Math.Abs(half.z));
+            return (room.transform.position - half, room.transform.position + half);
+        }
+
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void BuildsOfTenRoomsNeverOverlapAndOpenOnlyMatchingDoorways(int seed) {
+            using Session s = Open();
+            Host.Seed(seed);
+            s.Run("slide SliderRooms 10");
+            for (int build = 0; build < 10; build++) {
+                s.Run("click ButtonBuild", "wait 1");
+                GameObject[] rooms = Rooms();
+                Assert.Equal(10, rooms.Length);
+                foreach (GameObject a in rooms) {
+                    (Vector3 amin, Vector3 amax) = Ground(a);
+                    Assert.All(rooms.Where(b => b != a).Select(Ground), b =>
+                        Assert.True(amax.x <= b.Item1.x + 0.01f || b.Item2.x <= amin.x + 0.01f || amax.z <= b.Item1.z + 0.01f || b.Item2.z <= amin.z + 0.01f));
+                }
+                Exit[] open = rooms.SelectMany(r => r.GetComponentsInChildren<Exit>()).Where(e => !e.doors[0].activeSelf).ToArray();
+                Assert.All(open, e => Assert.Contains(open, o => o != e && o.transform.position == e.transform.position));
+            }
+        }
+
         [Fact]
         public void FurnishFillsTheSlotsAndRemoveTakesThemAway() {
             using Session s = Open();

@@ -13,6 +13,7 @@ namespace Player.Scenes
             Camera camera;
             GameObject player = CBExp.Player(out camera);
             player.tag = "Player";
+            camera.transform.localRotation = Quaternion.Euler(20, 0, 0); // looking at the floor a few steps ahead
 
             GameObject controllers = new GameObject("LevelController", typeof(RoomLoad));
             FM_LevelController level = controllers.AddComponent<FM_LevelController>();

@@ -60,6 +60,7 @@ namespace Player.Scenes
 
             Canvas menu = Ui.Canvas("Menu Layout", group, true, "text EnvName", "button ButtonExit", "button ButtonToggle3D",
                 "button ButtonEdit", "button ButtonObjects", "panel PanelFileMenu", "panel PanelObjectsMenu");
+            Ui.Find<Button>(menu, "ButtonToggle3D").GetComponentInChildren<Text>().text = "Show in 3D";
             GameObject fileMenu = Ui.Find<Transform>(menu, "PanelFileMenu").gameObject;
             GameObject objectsMenu = Ui.Find<Transform>(menu, "PanelObjectsMenu").gameObject;
             Ui.Add(fileMenu.transform, "button ButtonSave");

@@ -66,13 +66,13 @@ namespace UnityEngine
             }
         }
 
-        static void Message(MonoBehaviour mb, string name) {
-            object result = CallMethod(mb, name, null);
+        static void Message(MonoBehaviour mb, string name, object arg = null) {
+            object result = CallMethod(mb, name, arg);
             if (result is IEnumerator e && !mb.destroyed) StartCoroutine(mb, e);
         }
 
-        internal static void SendMessage(GameObject go, string name) {
-            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>()) Message(mb, name);
+        internal static void SendMessage(GameObject go, string name, object arg = null) {
+            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>()) Message(mb, name, arg);
         }
 
         // ---- life cycle ----

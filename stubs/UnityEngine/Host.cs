@@ -31,6 +31,7 @@ namespace UnityEngine
             QuitRequested = false;
             Time.Reset();
             Input.Reset();
+            Physics.Reset();
             GUI.labels.Clear();
             Shader.known.Clear();
             UnityEngine.EventSystems.EventSystem.current = null;
@@ -91,6 +92,7 @@ namespace UnityEngine
         public static void Frame(Action uiEvent = null) {
             Time.Advance();
             Engine.RunStarts();
+            Physics.Step();
             if (uiEvent != null) {
                 try { uiEvent(); } catch (Exception e) { Exception(e); }
             }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics, plain: every collider is a box in its object's space (a BoxCollider's
 // centre and size, a capsule or character controller its height, other colliders the unit box).
-// Rays and overlaps test enabled colliders on active scene objects; there is no simulation.
+// Rays and overlaps test enabled colliders on active scene objects, leaving triggers out (the scripts'
+// rays all aim at solid things). No simulation beyond one step a frame that sends OnTriggerEnter.
 using System;
 using System.Collections.Generic;
 
@@ -9,6 +10,7 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
+        public bool isTrigger;
 
         internal virtual Vector3 Center { get { return Vector3.zero; } }
         internal virtual Vector3 Size { get { return Vector3.one; } }
@@ -36,7 +38,17 @@ namespace UnityEngine
                 tmax = Math.Min(tmax, t2);
                 if (tmin > tmax) return -1;
             }
-            return tmin >= 0 ? tmin : -1;
+            return tmin > 1e-4f ? tmin : -1;
+        }
+
+        /// The box's corners in world space.
+        internal Vector3[] Corners() {
+            Vector3[] corners = new Vector3[8];
+            for (int i = 0; i < 8; i++) {
+                Vector3 l = Center + Vector3.Scale(Size / 2, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
+                corners[i] = transform.position + transform.rotation * Vector3.Scale(l, transform.lossyScale);
+            }
+            return corners;
         }
 
         internal Vector3 ClosestPoint(Vector3 p) {
@@ -86,6 +98,12 @@ namespace UnityEngine
         }
     }
 
+    /// A body for the trigger step only: nothing moves it.
+    public sealed class Rigidbody : Component
+    {
+        public bool isKinematic;
+    }
+
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
@@ -101,8 +119,52 @@ namespace UnityEngine
         static List<Collider> Colliders() {
             List<Collider> list = new List<Collider>();
             foreach (Collider c in Engine.FindAll<Collider>())
-                if (c.enabled) list.Add(c);
+                if (c.enabled && !c.isTrigger) list.Add(c);
             return list;
+        }
+
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+        internal static void Reset() { touching.Clear(); }
+
+        /// The world box around a collider's corners.
+        static (Vector3, Vector3) Bounds(Collider c) {
+            Vector3[] corners = c.Corners();
+            Vector3 min = corners[0], max = corners[0];
+            foreach (Vector3 p in corners) {
+                min = new Vector3(Math.Min(min.x, p.x), Math.Min(min.y, p.y), Math.Min(min.z, p.z));
+                max = new Vector3(Math.Max(max.x, p.x), Math.Max(max.y, p.y), Math.Max(max.z, p.z));
+            }
+            return (min, max);
+        }
+
+        /// The physics step: OnTriggerEnter goes to both objects of each pair of boxes that began to
+        /// overlap, where one is a trigger and one has a Rigidbody (not the same one).
+        internal static void Step() {
+            List<Collider> all = Engine.FindAll<Collider>().FindAll(c => c.enabled);
+            Dictionary<Collider, (Vector3, Vector3)> bounds = new Dictionary<Collider, (Vector3, Vector3)>();
+            Dictionary<Collider, Rigidbody> bodies = new Dictionary<Collider, Rigidbody>();
+            foreach (Collider c in all) {
+                bounds[c] = Bounds(c);
+                bodies[c] = c.GetComponentInParent<Rigidbody>();
+            }
+            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            List<(Collider, Collider)> entered = new List<(Collider, Collider)>();
+            for (int i = 0; i < all.Count; i++)
+                for (int j = i + 1; j < all.Count; j++) {
+                    Collider a = all[i], b = all[j];
+                    if (!(a.isTrigger || b.isTrigger) || bodies[a] == bodies[b]) continue;
+                    (Vector3 amin, Vector3 amax) = bounds[a];
+                    (Vector3 bmin, Vector3 bmax) = bounds[b];
+                    if (amin.x >= bmax.x || bmin.x >= amax.x || amin.y >= bmax.y || bmin.y >= amax.y || amin.z >= bmax.z || bmin.z >= amax.z) continue;
+                    now.Add((a, b));
+                    if (!touching.Contains((a, b))) entered.Add((a, b));
+                }
+            touching = now;
+            foreach ((Collider a, Collider b) in entered) {
+                Engine.SendMessage(a.gameObject, "OnTriggerEnter", b);
+                Engine.SendMessage(b.gameObject, "OnTriggerEnter", a);
+            }
         }
 
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity) {
