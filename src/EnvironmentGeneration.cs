@@ -252,7 +252,10 @@ public class EnvironmentGeneration : MonoBehaviour
                 if (dictUnitDoors.ContainsKey(unit))
                 {
                     List<int> doors = dictUnitDoors[unit];
-                    doors.Add(i);
+                    if (!doors.Contains(i))
+                    {
+                        doors.Add(i);
+                    }
                     dictUnitDoors[unit] = doors;
                 }
                 else

@@ -334,6 +334,9 @@ public class ObjectController : MonoBehaviour {
         //get name w/o clone
         string gameObjRefName = gameobj.name.Split('(')[0];
         //Rename the spawned obj so its not "Clone" anymore but e.g. floor003
+        while (dictObjPrefabNames.ContainsKey(gameObjRefName + objNr.ToString())) {
+            objNr++;
+        }
         gameobj.name = gameObjRefName + objNr.ToString();
 
         //set values of sellected obj
@@ -478,17 +481,21 @@ public class ObjectController : MonoBehaviour {
                     break;
 
                 case "color":
+                    if (!isColorTesting) {
+                        colorOriginal = selectedObj.GetComponent<Renderer>().material.color;
+                        colorNew = dictObjColorsCB[selectedObj.name];
+                    }
                     isTestingCB = startTesting;
                     isColorTesting = startTesting;
-                    colorOriginal = selectedObj.GetComponent<Renderer>().material.color;
-                    colorNew = dictObjColorsCB[selectedObj.name];
                     break;
 
                 case "position":
+                    if (!isPositionTesting) {
+                        posOriginal = selectedObj.transform.position;
+                        posNew = dictObjPositionsCB[selectedObj.name];
+                    }
                     isTestingCB = startTesting;
                     isPositionTesting = startTesting;
-                    posOriginal = selectedObj.transform.position;
-                    posNew = dictObjPositionsCB[selectedObj.name];
                     break;
 
                 default:

@@ -177,6 +177,7 @@ public class RoomBuilderManager : MonoBehaviour
             {
                 connections = addableRoom.GetConnections();
                 Destroy(addableRoom.gameObject);
+                allExits[exitToMatch].isAvailable = true;
             }
             else
             {

@@ -50,7 +50,7 @@ public class SaveLevel : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {  //save original object positions, rotations, scales, names for the file if F5
 		if (Input.GetKeyDown(KeyCode.F5)) {
-            Save(string.Empty);
+            FindObjectOfType<UI_levEditor>().SaveCurrentRoom();
 		}
 	}
 
@@ -86,8 +86,8 @@ public class SaveLevel : MonoBehaviour {
 				foreach (GameObject obj in addedObjects) {
 					objCtrl.DictObjPrefabNames.TryGetValue(obj.name, out originalName);
 
-					string item = string.Format("Original name:{0};name:{1};position:{2};rotation:{3};color:{4};scale:{5};TAG:{6}", originalName, obj.name, obj.transform.position.ToString(), obj.transform.rotation.ToString(),
-						                     ColorToString(obj.GetComponent<Renderer>().material.color), obj.transform.localScale.ToString(),
+					string item = string.Format("Original name:{0};name:{1};position:{2};rotation:{3};color:{4};scale:{5};TAG:{6}", originalName, obj.name, VectorToString(obj.transform.position), QuaternionToString(obj.transform.rotation),
+						                     ColorToString(obj.GetComponent<Renderer>().material.color), VectorToString(obj.transform.localScale),
 						                     obj.tag);
 
                     if (obj.GetComponent<AudioSource>() != null)
@@ -102,7 +102,7 @@ public class SaveLevel : MonoBehaviour {
 					} else if (obj.tag.Equals("position")) {
 						Vector3 positionCB = Vector3.zero;
 						objCtrl.DictObjPositionsCB.TryGetValue(obj.name, out positionCB);
-						item += ";positionCB:" + positionCB.ToString();
+						item += ";positionCB:" + VectorToString(positionCB);
 					}
 
 					lines.Add(item);
@@ -187,7 +187,7 @@ public class SaveLevel : MonoBehaviour {
         {
             string objectName = parseObjectToPrefab(unit.name);
 
-            File.AppendAllText(levelBaseFilePath, string.Format("Original name:{0};name:{1};position:{2};rotation:{3};scale:{4};TAG:{5};doors:{6}\r\n", objectName, objectName + roomCount, unit.transform.position.ToString(), unit.transform.rotation.ToString(), unit.transform.localScale.ToString(), "base", GetDoors(dictUnitDoors, unit)));
+            File.AppendAllText(levelBaseFilePath, string.Format("Original name:{0};name:{1};position:{2};rotation:{3};scale:{4};TAG:{5};doors:{6}\r\n", objectName, objectName + roomCount, VectorToString(unit.transform.position), QuaternionToString(unit.transform.rotation), VectorToString(unit.transform.localScale), "base", GetDoors(dictUnitDoors, unit)));
             roomCount++;
 
 
@@ -219,7 +219,7 @@ public class SaveLevel : MonoBehaviour {
     {
         for (int i = 0; i < list.Count; i++)
         {
-            File.AppendAllText(path, string.Format("Original name:{0};name:{1};position:{2};rotation:{3};scale:{4};TAG:{5}\r\n", parseObjectToPrefab(list[i].name), list[i].name + objCount, list[i].transform.position.ToString(), list[i].transform.rotation.ToString(), list[i].transform.localScale.ToString(), "addedObject"));
+            File.AppendAllText(path, string.Format("Original name:{0};name:{1};position:{2};rotation:{3};scale:{4};TAG:{5}\r\n", parseObjectToPrefab(list[i].name), list[i].name + objCount, VectorToString(list[i].transform.position), QuaternionToString(list[i].transform.rotation), VectorToString(list[i].transform.localScale), "addedObject"));
             objCount++;
         }
     }
@@ -245,5 +245,17 @@ public class SaveLevel : MonoBehaviour {
     private string ColorToString(Color c)
     {
         return string.Format("({0},{1},{2})", c.r, c.g, c.b);
+    }
+
+    // Vector3 and Quaternion ToString() keep one decimal; positions and scales keep a thousandth,
+    // rotations five decimals, which keep their angles to a thousandth of a degree
+    private string VectorToString(Vector3 v)
+    {
+        return string.Format("({0:F3}, {1:F3}, {2:F3})", v.x, v.y, v.z);
+    }
+
+    private string QuaternionToString(Quaternion q)
+    {
+        return string.Format("({0:F5}, {1:F5}, {2:F5}, {3:F5})", q.x, q.y, q.z, q.w);
     }
 }

@@ -141,6 +141,7 @@ public class UI_levEditor : MonoBehaviour
 
     private string envName = "env";
     private bool isAllChangesSaved = true;
+    private bool isCheckingTAG = false;
 
     enum TogglesCB {
         flicker,
@@ -1003,8 +1004,10 @@ public class UI_levEditor : MonoBehaviour
         }
         // Don't change starting point tag so need to check wont room gets changed
         if (value == true && isStartPoint == false) {
-            TestObjectCB(startTesting: false);
-            ToggleLevelSaved(isSaved: false);
+            if (!isCheckingTAG) {
+                TestObjectCB(startTesting: false);
+                ToggleLevelSaved(isSaved: false);
+            }
             switch (type) {
                 case TogglesCB.flicker:
                     objCtrl.SelectedObj.tag = "flicker";
@@ -1019,7 +1022,9 @@ public class UI_levEditor : MonoBehaviour
                     gPositionCB.SetActive(false);
                     gTestCB.SetActive(true);
                     gCBTimeBetween.SetActive(true);
-                    objCtrl.AddColorToDict(colorPickerCB.currentColor);
+                    if (!isCheckingTAG) {
+                        objCtrl.AddColorToDict(colorPickerCB.currentColor);
+                    }
                     break;
                 case TogglesCB.position:
                     objCtrl.SelectedObj.tag = "position";
@@ -1028,10 +1033,12 @@ public class UI_levEditor : MonoBehaviour
                     gTestCB.SetActive(true);
                     gCBTimeBetween.SetActive(true);
 
-                    Vector3 oldPos = objCtrl.SelectedObj.transform.position;
-                    SubmitPosCB(value: oldPos.x.ToString(), axis: "X");
-                    SubmitPosCB(value: oldPos.y.ToString(), axis: "Y");
-                    SubmitPosCB(value: oldPos.z.ToString(), axis: "Z");
+                    if (!isCheckingTAG) {
+                        Vector3 oldPos = objCtrl.SelectedObj.transform.position;
+                        SubmitPosCB(value: oldPos.x.ToString(), axis: "X");
+                        SubmitPosCB(value: oldPos.y.ToString(), axis: "Y");
+                        SubmitPosCB(value: oldPos.z.ToString(), axis: "Z");
+                    }
                     break;
                 default:
                     if (objCtrl.SelectedObj.tag.Equals("moveSpot")) {
@@ -1057,6 +1064,8 @@ public class UI_levEditor : MonoBehaviour
 
     private void CheckTAG(string tag)
     {
+        // Shows the object's tag on the toggles; ChangeTAG then changes nothing
+        isCheckingTAG = true;
         switch (tag) {
             case "flicker":
                 toggleFlickerFX.isOn = true;
@@ -1071,6 +1080,7 @@ public class UI_levEditor : MonoBehaviour
                 toggleNormalFX.isOn = true;
                 break;
         }
+        isCheckingTAG = false;
     }
 
     private bool NameExists(string newName)

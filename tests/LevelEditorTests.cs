@@ -129,6 +129,26 @@ namespace Tests
         }
 
         [Fact]
+        public void StopCBRestoresTheOriginalAfterAnOddNumberOfSwaps() {
+            using Session s = Open(Objects);
+            GameObject chair = Get("chair");
+            s.Run(Click(chair), "toggle TogglePositionFX on", "type PosX_CB 3", "click ButtonTestCB", "wait 0.1", "click ButtonStopCB");
+            Assert.Equal(new Vector3(1, 0, 1), chair.transform.position);
+            s.Run("key LeftControl+S");
+            Assert.Contains(";position:(1.000, 0.000, 1.000);", s.Read("Levels/flat.lvl"));
+            Assert.Contains(";positionCB:(3.000, 0.000, 1.000)", s.Read("Levels/flat.lvl"));
+        }
+
+        [Fact]
+        public void SelectingATaggedObjectChangesNothing() {
+            using Session s = Open(Objects + Line("Table", "table", "(0.0, 0.0, -1.0)", "position", ";positionCB:(2.0, 0.0, -1.0)"));
+            string shown = s.Run(Click(Get("chair")), "click ButtonMoveTo", "click table", "show");
+            Assert.Contains("text EnvName: VREX Toolbox - flat\n", shown);
+            s.Run("click ButtonTestCB", "wait 0.1");
+            Assert.Equal(new Vector3(2, 0, -1), Get("table").transform.position);
+        }
+
+        [Fact]
         public void DeleteRemovesTheObjectAndItsListEntry() {
             using Session s = Open(Objects);
             s.Run(Click(Get("chair")), "key Delete", "click ButtonMoveTo");
@@ -142,6 +162,15 @@ namespace Tests
         public void AddingAfterADeleteGetsAFreshName() {
             using Session s = Open("");
             s.Run("click Chair", "click Chair", "click ButtonMoveTo", "click Chair0", "key Delete", "click ButtonAdd", "click Chair");
+            Assert.Equal(new[] { "Chair1", "Chair2" }, Host.SceneObjects().Where(g => g.CompareTag("addedObject")).Select(g => g.name).OrderBy(n => n));
+        }
+
+        [Fact]
+        public void AddingAfterADeleteSaveAndReopenGetsAFreshName() {
+            using Session s = Open("");
+            s.Run("click Chair", "click Chair", "click ButtonMoveTo", "click Chair0", "key Delete", "key LeftControl+S",
+                "click ButtonExit", "click Environment", "click CanvasEnvironment/ButtonEdit");
+            Assert.DoesNotContain("exception:", s.Run("click Chair"));
             Assert.Equal(new[] { "Chair1", "Chair2" }, Host.SceneObjects().Where(g => g.CompareTag("addedObject")).Select(g => g.name).OrderBy(n => n));
         }
 
@@ -171,12 +200,31 @@ namespace Tests
             string[] lines = s.Read("Levels/flat.lvl").Trim().Split('\n');
             Assert.Equal(4, lines.Length);
             Assert.StartsWith("LevelName:flat;LevelBase:one.lvl;Tag:F;Desc:d;Modified:", lines[0]);
-            Assert.Contains(lines, l => l.StartsWith("Original name:Chair;name:chair;position:(2.0, 0.0, 1.0);rotation:(0.0, 0.0, 0.0, 1.0);color:(0,1,0);scale:(1.0, 1.0, 1.0);TAG:addedObject"));
+            Assert.Contains(lines, l => l.StartsWith("Original name:Chair;name:chair;position:(2.000, 0.000, 1.000);rotation:(0.00000, 0.00000, 0.00000, 1.00000);color:(0,1,0);scale:(1.000, 1.000, 1.000);TAG:addedObject"));
             Assert.Contains(lines, l => l.StartsWith("Original name:Cup;name:cup;") && l.EndsWith(";TAG:color;colorCB:(1,1,0)"));
             Assert.Contains("text EnvName: VREX Toolbox - flat\n", s.Run("show"));
             s.Run("click ButtonExit", "click Environment", "click CanvasEnvironment/ButtonEdit", "key F5");
             Assert.Equal(new Vector3(2, 0, 1), Get("chair").transform.position);
             Assert.Equal(Color.green, Get("chair").GetComponent<Renderer>().material.color);
+        }
+
+        [Fact]
+        public void F5SavesAsTheSaveButtonDoes() {
+            using Session s = Open(Objects);
+            Assert.Contains("text EnvName: VREX Toolbox - flat\n", s.Run("click Chair", "key F5", "show"));
+            Assert.StartsWith("LevelName:flat;", s.Read("Levels/flat.lvl"));
+            Assert.Contains(";name:Chair3;", s.Read("Levels/flat.lvl"));
+        }
+
+        [Fact]
+        public void SavedPositionsTurnsAndChangedPositionsComeBackToAThousandth() {
+            using Session s = Open(Objects);
+            s.Run(Click(Get("chair")), "key R", "click ButtonPosAdv", "type X 1.25", "toggle TogglePositionFX on", "type PosZ_CB 0.75",
+                "key LeftControl+S", "click ButtonExit", "click Environment", "click CanvasEnvironment/ButtonEdit");
+            Transform chair = Get("chair").transform;
+            Assert.Equal(1.25, chair.position.x, 3);
+            Assert.Equal(315, chair.eulerAngles.y, 3);
+            Assert.Contains(";positionCB:(1.250, 0.000, 0.750)", s.Read("Levels/flat.lvl"));
         }
 
         [Fact]

@@ -130,6 +130,32 @@ namespace Tests
         }
 
         [Fact]
+        public void ChangingTheTypeOfAnUnsetRoomKeepsEveryFreeExitReachable() {
+            using Session s = Open();
+            s.Run("click ButtonManual", "click ButtonSet", "key Alpha2", "click ButtonType3", "key Alpha1");
+            Vector3[] reached = Enumerable.Range(0, 8).Select(i => {
+                s.Run("key D");
+                return Rooms().Single(r => r.transform.position != Vector3.zero).transform.position;
+            }).ToArray();
+            Vector3[] exits = { new Vector3(0, 0, 4), new Vector3(0, 0, -4), new Vector3(4, 0, 0), new Vector3(-4, 0, 0) };
+            Assert.All(exits, e => Assert.Contains(reached, r => r == e));
+        }
+
+        [Fact]
+        public void TheSavedDoorwaysAreTheOpenOnes() {
+            using Session s = Open();
+            s.Run("click ButtonManual", "click ButtonSet");
+            GameObject start = Rooms().Single(r => r.transform.position == Vector3.zero);
+            Exit east = start.GetComponentsInChildren<Exit>().Single(e => e.transform.position == new Vector3(2, 0, 0));
+            Vector3 at = Camera.main.WorldToScreenPoint(east.transform.position);
+            s.Run("wait 1", "mouse " + (int)at.x + " " + (int)at.y + " 0", "key F", "key F", "key G", "click UIRoomBuilder/ButtonSave",
+                "type CanvasPopUpSave/InputFieldName h", "type CanvasPopUpSave/InputFieldTag H", "click CanvasPopUpSave/ButtonSave");
+            Assert.True(east.doors[0].activeSelf);
+            string baseName = s.Read("Levels/h.lvl").Split(';')[1].Split(':')[1];
+            Assert.EndsWith(";doors:", s.Read("LevelBases/" + baseName).Split('\n')[1].Trim());
+        }
+
+        [Fact]
         public void SaveWritesTheBaseAndTheLevelForTheMenu() {
             using Session s = Open();
             s.Run("slide SliderRooms 2", "click ButtonBuild", "click UIAutoGen/ButtonFurnish", "click UIRoomBuilder/ButtonSave",
