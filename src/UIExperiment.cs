@@ -139,7 +139,7 @@ public class UIExperiment : MonoBehaviour
     void Start()
     {
         PopulateLoadableExperiments();
-        experimentList = new string[2] { "Memory", "Change Blindness" };
+        experimentList = new string[3] { "Memory", "Change Blindness", "False Memory" };
 
         // Initialize list of levels in dropdown-menu
         selectExp.options.Clear();
@@ -285,6 +285,7 @@ public class UIExperiment : MonoBehaviour
     private void GetExperimentInfoFromLine(string line)
     {
         string[] splitByqSemiColon = line.Split(';');
+        inputTimeLimit.text = string.Empty;
         foreach (string element in splitByqSemiColon)
         {
             string[] splitByColon = element.Split(':');
@@ -869,10 +870,12 @@ public class UIExperiment : MonoBehaviour
 
             case "CB":
                 currentExp = ExpType.CB;
+                toggleCB.isOn = true;
                 uiOrderOfEnvironments.ButtonAddTest.interactable = false;
                 break;
             case "MEM":
                 currentExp = ExpType.MEM;
+                toggleMEM.isOn = true;
                 uiOrderOfEnvironments.ButtonAddTest.interactable = true;
                 break;
             case "FLY":

@@ -1684,7 +1684,7 @@ public class UIOrderOfEnvironments : MonoBehaviour
                      elements += "}";
                     totalBackSigns--;
                 }
-                if (!lastGroup || (type != Type.Random && type != Type.Ordered))
+                if (!lastGroup)
                 {
                     elements += "|";
                 }

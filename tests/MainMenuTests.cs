@@ -145,6 +145,27 @@ namespace Tests
         }
 
         [Fact]
+        public void NewFalseMemoryExperimentRunsInFMExp() {
+            using Session s = new Session();
+            s.Run("click Experiment", "click CanvasExperiment/ButtonNew", "type CanvasNewExperiment/InputFieldName f",
+                "type CanvasNewExperiment/InputFieldTag tf", "pick DropdownType 2", "click ButtonCreate");
+            Assert.StartsWith("Exp_name:f;Type:FM;Tag:tf;", s.Read("Experiments/f.exp"));
+            s.Run("click ButtonRun");
+            Assert.Equal("FMExp", Host.SceneName);
+        }
+
+        [Fact]
+        public void SelectingAnExperimentShowsItsOwnTimeLimitAndType() {
+            using Session s = new Session(Experiment("x", "MEM", "{}"), ("Experiments/c.exp", "Exp_name:c;Type:CB;Tag:Tc;Desc:d;Modified:m;Envs:{}\n"));
+            string shown = s.Run("click Experiment", "click Tx", "click Tc", "show");
+            Assert.Contains("input InputFieldTimeLimit: \"\"", shown);
+            Assert.Contains("toggle ToggleMEM: off\n  toggle ToggleCB: on", shown);
+            Assert.Contains("button ButtonSave \"Save\" [off]", shown);
+            s.Run("toggle ToggleMEM on", "click CanvasExperiment/ButtonSave");
+            Assert.StartsWith("Exp_name:c;Type:MEM;", s.Read("Experiments/c.exp"));
+        }
+
+        [Fact]
         public void ExperimentEditSaveCancelDuplicateDelete() {
             using Session s = new Session(Experiment("x", "MEM", "{Text=Hi}"));
             s.Run("click Experiment", "type CanvasExperiment/InputFieldTimeLimit 45", "type CanvasExperiment/InputFieldDesc new", "click CanvasExperiment/ButtonSave");
@@ -179,6 +200,16 @@ namespace Tests
             string file = s.Read("Experiments/x.exp");
             Assert.Equal("{Text=Hello|Text=Hello|Environment=b.lvl|Environment=a.lvl|Ordered={Test=RecYN,a.lvl,1,20,Chair|Text=Bye}}",
                 file.Substring(file.IndexOf("Envs:") + 5).Trim());
+        }
+
+        [Fact]
+        public void EmptyGroupIsSavedReadAndRunLikeAnyGroup() {
+            using Session s = new Session(Experiment("x", "MEM", "{}"));
+            s.Run("click Experiment", "click ButtonOrderAdd", "click ButtonAddOrdered", "click ButtonStart", "click ButtonAddText",
+                "type InputFieldText after", "click CanvasAddText/ButtonAddText", "click CanvasExperiment/ButtonSave",
+                "click Tx", "type CanvasExperiment/InputFieldDesc e", "click CanvasExperiment/ButtonSave");
+            Assert.EndsWith("Envs:{Ordered={}Text=after}", s.Read("Experiments/x.exp").Trim());
+            Assert.Contains("3d text textElem(Clone): after", s.Run("click ButtonRun", "show"));
         }
 
         [Fact]
