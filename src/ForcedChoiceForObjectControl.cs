@@ -163,6 +163,8 @@ public class ForcedChoiceForObjectControl : MonoBehaviour {
     }
 
 	private void Control() {
+        // The test's objects go when it ends; Destroy waits for the frame's end, so SaveResults still reads their names.
+        foreach (Unit unit in correctObjects.Concat (incorrectObjects)) Destroy (unit.transform.root.gameObject);
         for (int i = 0; i < chosenToBeCorrect.Count; i++) {
             if (correctObjects.Contains (chosenToBeCorrect [i])) {
                 listObjectsHit.Add (chosenToBeCorrect [i]);

@@ -406,7 +406,9 @@ public class MEMExpManager : MonoBehaviour
             //rename anchor, not optimal but works now for the Unity 5.2.0f4
             GameObject anchor = GameObject.FindGameObjectWithTag("UIAnchor");
             Debug.Log("Anchor: " + anchor);
-            // A new YesNo component is added for every RecYN test, and that new one is configured.
+            // The previous test's YesNo is removed and a new one added for every RecYN test, and
+            // that new one is configured.
+            Destroy(player.GetComponent<YesNo>());
             YesNo controller = player.AddComponent<YesNo>();
             
             //rename anchor, not optimal but works now for the Unity 5.2.0f4
@@ -461,6 +463,7 @@ public class MEMExpManager : MonoBehaviour
             //rename anchor, not optimal but works now for the Unity 5.2.0f4
             GameObject anchor = GameObject.FindGameObjectWithTag("UIAnchor");
             Debug.Log("Anchor: " + anchor.transform);
+            Destroy(player.GetComponent<ForcedChoiceForObjectControl>());
             ForcedChoiceForObjectControl controller2 = player.AddComponent<ForcedChoiceForObjectControl>();
             
 			controller2.UIAnchor = anchor.transform;

@@ -1,8 +1,7 @@
 /*
  * Copies the camera's render texture into a Texture2D each time ScreenshotKey is pressed, storing
- * it under filename plus a running index, such as screenshot_0. The store is static, so it
- * outlives this component and is shared by every instance; getScreenShots hands out that same
- * dictionary.
+ * it under filename plus a running index, such as screenshot_0. The store goes with this
+ * component; getScreenShots hands out that same dictionary.
  */
 using UnityEngine;
 using System;
@@ -14,7 +13,7 @@ public class TakeScreenshot : MonoBehaviour {
 
 	public static String filename = "screenshot";
 	public KeyCode ScreenshotKey = KeyCode.F;
-	private static Dictionary<String,Texture2D> textures = new Dictionary<String,Texture2D>();
+	private Dictionary<String,Texture2D> textures = new Dictionary<String,Texture2D>();
 
 	// Use this for initialization
 	void Start () {

@@ -27,6 +27,7 @@ public class Timer : MonoBehaviour {
 	}
 
 	public void startTimer(){
+		canvasObject.SetActive(false);
 		initialTime = Time.time;
 		Debug.LogWarning("Times starting!");
 		Debug.Log(time);

@@ -96,6 +96,9 @@ namespace Tests
             Assert.False(s.Exists("Screenshots/screenshot_0.png"));
             s.Run("key N");
             Assert.True(s.Exists("Screenshots/screenshot_0.png"));
+            // a second run, from the menu, stores its own shots
+            s.Run("key N", "key M", "click Experiment", "click Tx", "click ButtonRun", "key F", "key F", "key N");
+            Assert.True(s.Exists("Screenshots/screenshot_1.png"));
         }
 
         [Fact]
@@ -108,12 +111,33 @@ namespace Tests
 
         [Fact]
         public void ASecondRecYNCountsOnlyItsOwnAnswers() {
-            using Session s = Start("{Environment=a.lvl|Test=RecYN,a.lvl,0,30|Test=RecYN,a.lvl,0,30}");
+            using Session s = Start("{Environment=a.lvl|Test=RecYN,a.lvl,0,30|Test=RecYN,a.lvl,0,30|Test=RecYN,a.lvl,0,30}");
             s.Run("wait 0.1", "key N", "wait 1", "axis \"Mouse X\" -1 0.2", "mouse 640 360 0",
-                "key N", "wait 1", "mouse 640 360 0");
+                "key N", "wait 1", "mouse 640 360 0", "key N", "key N");
             string[] rows = s.Read(Log).Split("\r\n");
             Assert.EndsWith(", 1, 0, 0, 0", rows[1]);
             Assert.EndsWith(", 1, 0, 0, 0", rows[2]);
+            // the third, ended by N unanswered, writes one row of its own
+            Assert.EndsWith(", 0, 0, 0, 0", rows[3]);
+            Assert.Equal(5, rows.Length);
+        }
+
+        [Fact]
+        public void ASecondRecFieldScoresOnlyItsOwnObjectsAndTheyGoWhenItEnds() {
+            using Session s = Start("{Environment=a.lvl|Test=RecField,a.lvl,0,30|Test=RecField,a.lvl,0,30}");
+            // the chair stands ahead in both tests and is marked in both
+            s.Run("wait 0.1", "key N", "mouse 640 360 0", "key Return", "mouse 640 360 0", "key Return");
+            string[] rows = s.Read(Log).Split("\r\n");
+            Assert.EndsWith(", 1, 0, 0,0", rows[1]);
+            Assert.EndsWith(", 1, 0, 0,0", rows[2]);
+            Assert.DoesNotContain("Chair(Clone)", s.Run("objects"));
+        }
+
+        [Fact]
+        public void NAfterTheTimersMessageStartsTheNextStageWithoutIt() {
+            using Session s = Start("{Environment=a.lvl|Text=End}");
+            Assert.Contains("text Text: Do something...", s.Run("wait 30", "show"));
+            Assert.DoesNotContain("Do something", s.Run("key N", "show"));
         }
     }
 }
