@@ -163,6 +163,7 @@ public class CB_InputController : MonoBehaviour
             if (totalTime < (Time.time - timeSinceLevelLoaded))
             {
                 isReadyForNextLvl = true;
+                objChanges.IsChangingPaused = true;
                 objChanges.ShowCorrectObjects();
 
                 endType = EndType.time;
@@ -216,6 +217,7 @@ public class CB_InputController : MonoBehaviour
             isConfirmKeyPressed = false;
 
             isLevelEnd = true;
+            objChanges.IsChangingPaused = true;
             UI.FadeIn = true;
         }
     }

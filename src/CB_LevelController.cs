@@ -520,6 +520,7 @@ public class CB_LevelController : MonoBehaviour
         if (textElemInst != null)
         {
             textElemInst.SetActive(b);
+            textElemInst.tag = "addedObject";
             TextMesh textMesh = textElemInst.GetComponent<TextMesh>();
 
             Debug.Log("Text elem:" + textElemInst.name + ", textMesh.text:" + textMesh.text);

@@ -41,6 +41,7 @@ public class FM_ScreenFadeOut : MonoBehaviour {
 		fadeMaterial.color = curColor;
 		Color color = curColor;
 		isFading = true;
+		fadingFinished = false;
 
 		// Alpha follows elapsed/fadeTime clamped to 0..1: with fadeTime 2, alpha is 0.25 after 0.5
 		// s, and the last step reaches exactly 1.

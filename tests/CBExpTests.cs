@@ -115,6 +115,36 @@ namespace Tests
         }
 
         [Fact]
+        public void EveryChangeOfElementFades() {
+            using Session s = Start("{Environment=a.lvl|Environment=b.lvl}");
+            s.Run(Skip);
+            s.Run("key N", "key Space");
+            Assert.Equal("CBExp", Host.SceneName);
+            s.Run("wait 2.2");
+            Assert.Equal("MainMenu", Host.SceneName, ignoreCase: true);
+        }
+
+        [Fact]
+        public void NothingChangesOnceTheRoomHasEndedByTimeOrSkip() {
+            using Session s = Start("{Environment=a.lvl|Environment=b.lvl}", 2);
+            s.Run("wait 2.2");
+            s.Run(LookAway);
+            Assert.Equal("Unlit/Color", Shader("cupF"));
+            s.Run("key Space", "wait 2.2", "key N", "key Space");
+            s.Run(LookAway);
+            s.Run("wait 2.2");
+            Assert.Contains(", 1, NA, 0,0,0, 0, 0, 0, cupF", s.Read(TempLog));
+            Assert.Contains(", 2, NA, 0,0,0, 0, 0, 0, cupF", s.Read(TempLog));
+        }
+
+        [Fact]
+        public void TheTextPageGoesWhenTheNextElementLoads() {
+            using Session s = Start("{Text=Hi|Environment=a.lvl}");
+            s.Run(Skip);
+            Assert.DoesNotContain("TextElem", s.Run("show"));
+        }
+
+        [Fact]
         public void LeftAltShowsAndHidesTheCrosshair() {
             using Session s = Start("{Environment=a.lvl}");
             Assert.Contains("gui: texture crosshair", s.Run("key LeftAlt", "show"));
