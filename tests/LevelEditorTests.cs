@@ -228,6 +228,15 @@ namespace Tests
         }
 
         [Fact]
+        public void AClickInTheViewLeavesTheTypedFieldSoKeysTurnTheObjectAgain() {
+            using Session s = Open(Objects);
+            s.Run(Click(Get("chair")), "click ButtonPosAdv", "type X 2", "key R");
+            Assert.Equal(0, Get("chair").transform.eulerAngles.y);
+            s.Run("mouse 10 10 0", "key R");
+            Assert.NotEqual(0, Get("chair").transform.eulerAngles.y);
+        }
+
+        [Fact]
         public void TestViewStartsASoundWhenThePlayerIsNearAndInSight() {
             using Session s = Open(Line("Radio", "radio", "(1.0, 0.0, 1.0)", "addedObject") + Line("StartPoint", "start", "(0.0, 1.0, -1.0)", "StartPoint"));
             Assert.Contains("log: AUDIO STARTED", s.Run("click ButtonToggle3D", "wait 0.1"));
