@@ -142,8 +142,8 @@ public class FM_ObjectChange : MonoBehaviour
     /// </summary>
     public Dictionary<GameObject,int> changesDone;
     /// <summary>
-    /// Object to the code the player chose in Paused. Add throws ArgumentException if the same
-    /// object is given a second answer.
+    /// Object to the code the player chose in Paused; a later answer for the same object replaces
+    /// the earlier one.
     /// </summary>
     public Dictionary<GameObject, int> changesChosen;
     private bool spacepressed;
@@ -274,24 +274,22 @@ public class FM_ObjectChange : MonoBehaviour
         {
             if (Input.GetKeyDown(KeyCode.W))
             {
-                // W adds the answer before calling Pause, while A, S and D call Pause first; an
-                // exception from a duplicate Add therefore leaves the canvas open only for W.
-                changesChosen.Add(menuobj, 1);
+                changesChosen[menuobj] = 1;
                 Pause();
             }else if (Input.GetKeyDown(KeyCode.A))
             {
                 Pause();
-                changesChosen.Add(menuobj,3);
+                changesChosen[menuobj] = 3;
                 
             }else if (Input.GetKeyDown(KeyCode.S))
             {
                  Pause();
-                changesChosen.Add(menuobj,4);
+                changesChosen[menuobj] = 4;
 
             }else if (Input.GetKeyDown(KeyCode.D))
             {
                  Pause();
-                changesChosen.Add(menuobj,2);
+                changesChosen[menuobj] = 2;
             }else if (Input.GetKeyDown(KeyCode.F))
             {
                 // F teleports without calling Pause, so the canvas stays open and timeScale stays
@@ -691,8 +689,7 @@ public class FM_ObjectChange : MonoBehaviour
 
     /// <summary>
     /// For each room, with a 50% chance, applies a rounded random number of changes between 1 and
-    /// half the room's object count. Every room name must be a key in roomobjects and
-    /// groundswappable, or the indexers throw KeyNotFoundException.
+    /// half the room's object count. A room that holds no objects is skipped.
     /// </summary>
     void ChangeT(int cas)
     {
@@ -700,7 +697,7 @@ public class FM_ObjectChange : MonoBehaviour
         {
             // RandomBool is true about half the time, so each room is changed independently with
             // that chance.
-            if (RandomBool())
+            if (RandomBool() && roomobjects.ContainsKey(room.name))
             {
                 List<int> enabled = enabledchanges();
                 float larry = roomobjects[room.name].Count;
@@ -718,7 +715,7 @@ public class FM_ObjectChange : MonoBehaviour
                     // Each enabled code is equally likely; with all four enabled, each has a 1 in
                     // 4 chance.
                     int nr = enabled[UnityEngine.Random.Range(0, enabled.Count)];
-                    if (nr==move)
+                    if (nr==move && ob!=null)
                     {
                         GameObject toswap=groundswappable[room.name][UnityEngine.Random.Range(0,groundswappable[room.name].Count)];
                         MoveObject(toswap);
@@ -745,8 +742,8 @@ public class FM_ObjectChange : MonoBehaviour
                     }
                     else
                     {
-                        // Reached for code 1, and also when a swap or delete had no candidate, so
-                        // those draws become recolours.
+                        // Reached for code 1, and also when a move, swap or delete had no
+                        // candidate, so those draws become recolours.
                         try
                         {
                             // Example: larry 5 with three objects already removed leaves two
@@ -776,13 +773,13 @@ public class FM_ObjectChange : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns a random ground candidate of the room without removing it, or null when the list is
-    /// empty.
+    /// Returns a random ground candidate of the room without removing it, or null when the room has
+    /// none.
     /// </summary>
     private GameObject getDeletable(string roomname)
     {
-        List<GameObject> possible = groundswappable[roomname];
-        if (possible.Count > 0)
+        List<GameObject> possible;
+        if (groundswappable.TryGetValue(roomname, out possible) && possible.Count > 0)
         {
         int rand= UnityEngine.Random.Range(0,possible.Count);
         GameObject deleteble = possible[rand];

@@ -92,12 +92,11 @@ public class FM_SaveResults : MonoBehaviour {
 			(Time.time - inputCtrl.TimeSinceLevelLoaded - inputCtrl.PauseDuration) + " name " + objName);
 		
 		string currenstStrToSave = string.Format(
-			                           "{0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}, {9}, {10}\r\n",
+			                           "{0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}, {9}\r\n",
 			                           "NA",
 			                           startTime,
 			                           levelCtrl.CurrentEnvFileName (),
 			                           levelCtrl.EnvironmentNumber,
-			                           "NA",
 			                           objChanges.Correct (),
 			                           objChanges.Wrong(),
 			                           objChanges.NotGuessed(),

@@ -1,6 +1,7 @@
 // The FMExp scene's jobs, driven as a user drives them: a house of two rooms (r1 south of r2, the
 // doorway between them open) with cups east and west of r1's gate and a book east of r2's, and an
-// FM experiment that runs it.
+// FM experiment that runs it. The cups and the book hang where the look of a player beside them,
+// 20 degrees down, meets them.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -13,17 +14,19 @@ namespace Tests
             return "Original name:" + original + ";name:" + name + ";position:(" + position + ");rotation:(0.0, 0.0, 0.0, 1.0);color:(1,1,1);scale:(1.0, 1.0, 1.0);TAG:addedObject\n";
         }
 
-        /// Starts the program with the house and an FM experiment, waits the given seconds in the
-        /// menu, and runs (or tests) the experiment; the seed draws the changes.
-        internal static Session Start(int seed, float menuWait = 0, string button = "ButtonRun") {
+        static readonly string House = Obj("Cup", "c1", "1.2, 1.1, 0.0") + Obj("Cup", "c2", "-1.2, 1.1, 0.0") + Obj("Cup", "c3", "1.2, 1.1, -3.0")
+            + Obj("Lamp", "l1", "-1.2, 0.0, 2.0") + Obj("Chair", "ch1", "1.2, 0.0, 2.0") + Obj("Plant", "p2", "-1.2, 0.0, 7.0") + Obj("Book", "b2", "1.2, 1.1, 6.0");
+
+        /// Starts the program with the house (or its rooms holding the given objects) and an FM
+        /// experiment, waits the given seconds in the menu, and runs (or tests) the experiment; the
+        /// seed draws the changes.
+        internal static Session Start(int seed, float menuWait = 0, string button = "ButtonRun", string objects = null) {
             Session s = new Session(("LevelBases/two.lvl", "LevelName:two.lvl;LevelBase:NULL;Created:01-01-26_00.00.00\n"
                     + "Original name:1x2;name:r1;position:(0.0, 0.0, 0.0);rotation:(0.0, 0.0, 0.0, 1.0);scale:(1.0, 1.0, 1.0);TAG:base;doors:0\n"
                     + "Original name:1x1;name:r2;position:(0.0, 0.0, 6.0);rotation:(0.0, 0.0, 0.0, 1.0);scale:(1.0, 1.0, 1.0);TAG:base;doors:1\n"),
                 ("Levels/h.lvl", "LevelName:h;LevelBase:two.lvl;Tag:t;Desc:d;Modified:01-01-26_00.00.00\n"
                     + "Original name:StartPoint;name:StartPoint;position:(0.0, 1.0, -3.0);rotation:(0.0, 0.0, 0.0, 1.0);color:(1,1,1);scale:(1.0, 1.0, 1.0);TAG:StartPoint\n"
-                    + Obj("Cup", "c1", "1.2, 1.5, 0.0") + Obj("Cup", "c2", "-1.2, 1.5, 0.0") + Obj("Cup", "c3", "1.2, 1.5, -3.0")
-                    + Obj("Lamp", "l1", "-1.2, 0.0, 2.0") + Obj("Chair", "ch1", "1.2, 0.0, 2.0")
-                    + Obj("Plant", "p2", "-1.2, 0.0, 7.0") + Obj("Book", "b2", "1.2, 1.5, 6.0")),
+                    + (objects ?? House)),
                 ("Experiments/f.exp", "Exp_name:f;Type:FM;Tag:Tf;Desc:d;Modified:2026-01-01;Time_limit:3;Envs:{Environment=h.lvl}\n"));
             s.Run("click Experiment", "click Tf", "wait " + menuWait);
             Host.Seed(seed);
@@ -50,13 +53,13 @@ namespace Tests
             using Session s = Start(3, 3.5f);
             string study = s.Run("wait 2.8", "objects");
             Assert.DoesNotContain(ClosedDoor, study);
-            Assert.Contains("c1 [addedObject] at (1.2, 1.5, 0.0)", study);
+            Assert.Contains("c1 [addedObject] at (1.2, 1.1, 0.0)", study);
             Assert.Contains(ClosedDoor, s.Run("wait 0.4", "objects"));
         }
 
         [Fact]
         public void ChangePhaseClosesTheDoorsChangesObjectsAndMovesThePlayerToTheFirstGate() {
-            using Session s = Start(3);
+            using Session s = Start(239);
             GameObject[] objects = GameObject.FindGameObjectsWithTag("addedObject");
             Vector3[] before = objects.Select(o => o.transform.position).ToArray();
             string changed = s.Run("wait 3.1", "objects");
@@ -73,8 +76,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ChangePhaseRunsOnceWhereARoomHoldsNothingOrNothingToMoveOrDelete() {
+            // r1 is empty; r2's chair and table carry two slots each, so neither is moved or deleted
+            using Session s = Start(10, objects: Obj("Chair", "ch2", "-1.2, 0.0, 7.0") + Obj("Table", "t2", "1.2, 0.0, 7.0"));
+            string recall = s.Run("wait 3.1", "objects Player", "show");
+            Assert.DoesNotContain("exception:", recall);
+            Assert.Contains("Player [Player] at (0.0, 1.0, 0.0)", recall);
+            Assert.Contains("gui: Press LMB to select.", recall);
+            Assert.Equal(new[] { 1 }, Object.FindObjectOfType<FM_ObjectChange>().changesDone.Values);
+        }
+
+        [Fact]
         public void RecallClickOpensTheAnswerPanelAKeyAnswersAndFMovesOn() {
-            using Session s = Start(3);
+            using Session s = Start(239);
             Assert.Contains("gui: Press LMB to select.", s.Run("wait 3.1", "show"));
             s.Run(TurnEast);
             Assert.Contains("[CanvasAnswer]", s.Run(Click, "show"));
@@ -85,14 +99,27 @@ namespace Tests
         }
 
         [Fact]
+        public void ALaterAnswerForTheSameObjectReplacesTheEarlier() {
+            using Session s = Start(239);
+            s.Run("wait 3.1");
+            s.Run(TurnEast);
+            string shown = s.Run(Click, "key D", Click, "key W", "show");
+            Assert.DoesNotContain("exception:", shown);
+            Assert.DoesNotContain("[CanvasAnswer]", shown);
+            Assert.Equal("c2,colorchange", Object.FindObjectOfType<FM_ObjectChange>().Chosen());
+        }
+
+        [Fact]
         public void AfterTheLastGateTheAnswersAreComparedWrittenAndTheMenuLoads() {
-            using Session s = Start(3, button: "ButtonTest");
+            using Session s = Start(239, button: "ButtonTest");
             s.Run("wait 3.1");
             s.Run(TurnEast);
             s.Run(Click, "key A", Click, "key F", Click, Click, "key W", Click, "key F", Click, "wait 2.1");
             Assert.Equal("MainMenu", Host.SceneName, ignoreCase: true);
-            string row = ", h.lvl, 1, NA, c2,swapped, b2,colorchange, c1,swappedp2,deletedch1,colorchange, c1swappedc2swappedp2deletedch1colorchange, c2,swappedb2,colorchange, ";
-            Assert.Contains(row, s.Read("Results/Test/Tf/Tf - General results.log"));
+            string row = ", h.lvl, 1, c2,swapped, b2,colorchange, c1,swappedl1,deletedp2,colorchange, c1swappedc2swappedl1deletedp2colorchange, c2,swappedb2,colorchange, ";
+            string[] log = s.Read("Results/Test/Tf/Tf - General results.log").Split("\r\n");
+            Assert.Contains(row, log[1]);
+            Assert.Equal(Header.Split(", ").Length, log[1].Split(", ").Length);
             Assert.Contains(row, s.Read("Results/Temp/Tf/Tf - General results.log"));
         }
 
