@@ -41,14 +41,16 @@ namespace UnityEngine
             return tmin > 1e-4f ? tmin : -1;
         }
 
-        /// The box's corners in world space.
-        internal Vector3[] Corners() {
-            Vector3[] corners = new Vector3[8];
+        /// The world box around the box's corners.
+        internal (Vector3, Vector3) Bounds() {
+            Vector3 min = Vector3.one * float.PositiveInfinity, max = Vector3.one * float.NegativeInfinity;
             for (int i = 0; i < 8; i++) {
                 Vector3 l = Center + Vector3.Scale(Size / 2, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
-                corners[i] = transform.position + transform.rotation * Vector3.Scale(l, transform.lossyScale);
+                Vector3 p = transform.position + transform.rotation * Vector3.Scale(l, transform.lossyScale);
+                min = new Vector3(Math.Min(min.x, p.x), Math.Min(min.y, p.y), Math.Min(min.z, p.z));
+                max = new Vector3(Math.Max(max.x, p.x), Math.Max(max.y, p.y), Math.Max(max.z, p.z));
             }
-            return corners;
+            return (min, max);
         }
 
         internal Vector3 ClosestPoint(Vector3 p) {
@@ -127,17 +129,6 @@ namespace UnityEngine
 
         internal static void Reset() { touching.Clear(); }
 
-        /// The world box around a collider's corners.
-        static (Vector3, Vector3) Bounds(Collider c) {
-            Vector3[] corners = c.Corners();
-            Vector3 min = corners[0], max = corners[0];
-            foreach (Vector3 p in corners) {
-                min = new Vector3(Math.Min(min.x, p.x), Math.Min(min.y, p.y), Math.Min(min.z, p.z));
-                max = new Vector3(Math.Max(max.x, p.x), Math.Max(max.y, p.y), Math.Max(max.z, p.z));
-            }
-            return (min, max);
-        }
-
         /// The physics step: OnTriggerEnter goes to both objects of each pair of boxes that began to
         /// overlap, where one is a trigger and one has a Rigidbody (not the same one).
         internal static void Step() {
@@ -145,7 +136,7 @@ namespace UnityEngine
             Dictionary<Collider, (Vector3, Vector3)> bounds = new Dictionary<Collider, (Vector3, Vector3)>();
             Dictionary<Collider, Rigidbody> bodies = new Dictionary<Collider, Rigidbody>();
             foreach (Collider c in all) {
-                bounds[c] = Bounds(c);
+                bounds[c] = c.Bounds();
                 bodies[c] = c.GetComponentInParent<Rigidbody>();
             }
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
