@@ -216,6 +216,7 @@ public class MEMExpManager : MonoBehaviour
         StreamReader levelFile = new StreamReader(experimentsFolder + loadableFile, Encoding.Default);
 
         line = levelFile.ReadLine();
+        levelFile.Close();
 
         GetExpInfoFromLine(line);
 
@@ -730,7 +731,11 @@ public class MEMExpManager : MonoBehaviour
             }
             else if (saveFormat[i].Equals('|'))
             {
-                AddOrderOfEnvElem(saveFormat.Substring(subStart, i - subStart), tier, ref orderTemp, ref groups);
+                // A '|' right after a group's '}' has no piece of its own, so nothing is added.
+                if (!saveFormat[i - 1].Equals('}'))
+                {
+                    AddOrderOfEnvElem(saveFormat.Substring(subStart, i - subStart), tier, ref orderTemp, ref groups);
+                }
                 subStart = i + 1;
             }
             else if (saveFormat[i].Equals('}'))

@@ -49,8 +49,11 @@ public class playercontroller : MonoBehaviour {
 		//Normalize -> vector combination of forward/back & left/right will have the same magnitude as any individual component
 		Vector3 motion = (dirFronBack + dirLeftRight).normalized * movementSpeed;
 		
-		// Gravity adds to verticalVelocity every frame, and a jump replaces it only while
-		// grounded.
+		// Gravity adds to verticalVelocity every frame, from zero again while grounded, and a jump
+		// replaces it only while grounded.
+		if(characterController.isGrounded && verticalVelocity < 0){
+			verticalVelocity = 0;
+		}
 		verticalVelocity += Physics.gravity.y * Time.deltaTime;
 		
 
@@ -64,6 +67,7 @@ public class playercontroller : MonoBehaviour {
 		if (Input.GetButton ("Screenshot")) {
 			Texture2D image = getPicture(camera);
 			File.WriteAllBytes(screenshotPath+"/screenshot"+screenshotCount +".png", image.EncodeToPNG());
+			Destroy(image);
 
 			screenshotCount ++;
 		}

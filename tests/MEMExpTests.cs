@@ -51,6 +51,23 @@ namespace Tests
         }
 
         [Fact]
+        public void AGroupIsFollowedByTheNextStageAfterABarOrStraightAfterIt() {
+            using Session s = Start("{Ordered={Text=A}|Text=B|Random={Text=C}Text=D}");
+            Assert.Contains("3d text textElem(Clone): A", s.Run("show"));
+            Assert.Contains("3d text textElem(Clone): B", s.Run("key N", "show"));
+            Assert.Contains("3d text textElem(Clone): C", s.Run("key N", "show"));
+            Assert.Contains("3d text textElem(Clone): D", s.Run("key N", "show"));
+        }
+
+        [Fact]
+        public void WalkingOffTheFloorAfterStandingAWhileFallsFromRest() {
+            using Session s = Start("{Environment=a.lvl|Test=RecField,a.lvl,0,30}");
+            // the test puts the player 3 ahead of its floor's back edge
+            s.Run("wait 0.1", "key N", "wait 5", "axis Vertical -1 0.7");
+            Assert.Contains("MEMPlayerController [Player] at (4.0, 0.9, -0.5)", s.Run("objects Player"));
+        }
+
+        [Fact]
         public void TestedEnvironmentRecordsWhatTheGazeMeets() {
             using Session s = Start("{Environment=a.lvl|Test=RecYN,a.lvl,0,30}");
             string said = s.Run("wait 0.1", "key N");
