@@ -15,6 +15,8 @@ public class ButtonScript : MonoBehaviour {
 
 	FM_InputController contr;
 
+	Texture normalTexture;
+
 	GameObject selectedobject;
 
 	// Use this for initialization
@@ -22,9 +24,11 @@ public class ButtonScript : MonoBehaviour {
 
 		menuController = GameObject.Find("Menu Controller");
 		results = GameObject.FindObjectOfType<FM_SaveResults>();
+		contr = GameObject.FindObjectOfType<FM_InputController>();
 		//Get normalbutton
 		
 		buttonNormal = this.gameObject.GetComponent<GUITexture>();
+		normalTexture = buttonNormal.texture;
   
 }
 	
@@ -54,9 +58,9 @@ public class ButtonScript : MonoBehaviour {
 		else
 		{
 			//Change the texture back to the normal one when selector has moved away
-			if( this.gameObject.GetComponent<GUITexture>() == buttonHover )
+			if( this.gameObject.GetComponent<GUITexture>().texture == buttonHover.texture )
 			{
-				buttonNormal = this.gameObject.GetComponent<GUITexture>();            
+				this.gameObject.GetComponent<GUITexture>().texture = normalTexture;
 			}
 		}        
 	}
@@ -74,9 +78,9 @@ public class ButtonScript : MonoBehaviour {
 		GameObject uIManager = GameObject.FindGameObjectWithTag("ObjMenu");
 		GameObject Object = contr.selected;
 		//Change the texture when button is selected
-		if(this.gameObject.GetComponent<GUITexture>() == buttonNormal)
+		if(this.gameObject.GetComponent<GUITexture>().texture == normalTexture)
 		{
-			buttonHover = this.gameObject.GetComponent<GUITexture>();
+			this.gameObject.GetComponent<GUITexture>().texture = buttonHover.texture;
 		}
 		
 		//Press Return or left mouse button

@@ -84,7 +84,7 @@ public class ForcedChoiceForObjectControl : MonoBehaviour {
 		}
 
 		// Trigger Results at end time
-		if (Input.GetKeyDown (SubmitKey)) {
+		if (controlStarted && Input.GetKeyDown (SubmitKey)) {
             if (first) {
                 first = false;
                 Control ();

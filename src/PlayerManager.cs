@@ -41,8 +41,7 @@ public class PlayerManager : MonoBehaviour {
 	}
 
 	private void EndExperiment(){
-		// The ended flag lets the round end once until setEnded clears it, although Timer keeps
-		// calling TimeIsUp every frame.
+		// The ended flag lets the round end once until setEnded clears it.
 		if(!ended){
 			SendMessage("TriggerEnd", SendMessageOptions.DontRequireReceiver);
 			ended=true;

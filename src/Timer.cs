@@ -34,12 +34,14 @@ public class Timer : MonoBehaviour {
 	}
 
 	void Update(){
-		// -1 marks a timer not yet started, and a time of zero or less disables it.
+		// -1 marks a timer not started or already run out, and a time of zero or less disables it.
 		if( initialTime != -1 && time>0){
 
 			float currentTime = Time.time;
 			if(currentTime >= initialTime+time+duration){
 				canvasObject.SetActive(false);
+				// Stopped before TimeIsUp, which may start it again for the next stage.
+				initialTime = -1;
 				playerManager.TimeIsUp();
 			}else if(currentTime >=initialTime+time){
 				canvasText.text = message;

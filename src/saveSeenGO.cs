@@ -22,6 +22,7 @@ public class saveSeenGO : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        saveSeenObjectNames();
     }
 
     /// <summary>

@@ -208,7 +208,10 @@ namespace UnityEngine
     }
 
     public sealed class Light : Behaviour { }
-    public sealed class GUITexture : Behaviour { }
+    public sealed class GUITexture : Behaviour
+    {
+        public Texture texture { get; set; }
+    }
 
     public sealed class Canvas : Behaviour { }
     public sealed class CanvasGroup : Component { }
