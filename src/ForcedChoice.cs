@@ -88,6 +88,7 @@ public class ForcedChoice : MonoBehaviour {
 		RaycastHit hit = new RaycastHit();
 		
 		if(Physics.Linecast(pos, newpos, out hit)){
+			Image previous = button;
 			button = hit.collider.GetComponent<Image>();
 			Toggle tog = hit.collider.GetComponent<Toggle>();
 			Scrollbar scroll = hit.collider.GetComponentInParent<Scrollbar>();
@@ -138,6 +139,10 @@ public class ForcedChoice : MonoBehaviour {
                         scroll.value += v * smoothAxisMultiplier;
                     }
                 }
+            }
+            if (previous != null && previous != button)
+            {
+                previous.color = Color.white;
             }
 		}else{
 

@@ -220,7 +220,7 @@ public class UI : VRGUI
 		if(crosshairTexture != null && displayCrosshair)
 		{
 			GUI.color = crosshairColor;
-			GUI.DrawTexture(new Rect((Screen.width - crosshairSize) / 2, (Screen.height - crosshairSize) / 2, 2 * crosshairSize, crosshairSize), crosshairTexture, ScaleMode.StretchToFill, true);
+			GUI.DrawTexture(new Rect((Screen.width - crosshairSize) / 2, (Screen.height - crosshairSize) / 2, crosshairSize, crosshairSize), crosshairTexture, ScaleMode.StretchToFill, true);
 		}
 	}
 

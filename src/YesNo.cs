@@ -81,6 +81,8 @@ public class YesNo : MonoBehaviour {
                     }
                 }
 
+                Image previous = button;
+                button = null;
                 if ( yesId != null ) {
                     button = yesId.GetComponentInChildren<Image> ();
                     if (button.color != Color.green) {
@@ -100,6 +102,9 @@ public class YesNo : MonoBehaviour {
                     if (Input.GetKeyDown (Key)) {
                         TriggerNo ();
                     }
+                }
+                if (previous != null && previous != button) {
+                    previous.color = Color.white;
                 }
             } else {
                 if (button != null) {

@@ -108,6 +108,8 @@ public class YesNoScreenshots : MonoBehaviour {
                 }
             }
 
+            Image previous = button;
+            button = null;
             if (yes!= null)
             {
                 button = yes.GetComponentInChildren<Image>();
@@ -132,6 +134,10 @@ public class YesNoScreenshots : MonoBehaviour {
                 {
                     TriggerNo();
                 }
+            }
+            if (previous != null && previous != button)
+            {
+                previous.color = Color.white;
             }
 
         }else{
