@@ -1103,13 +1103,14 @@ public class UIOrderOfEnvironments : MonoBehaviour
                 elemNameReplacement = "env" + envCount;
                 dictEnvID.Add(elemNameReplacement, envCount);
                 dictElemInfo.Add(elemNameReplacement, dictElemInfo[elem]);
-                dictIsEnvUsedForTest.Add(elemNameReplacement, dictIsEnvUsedForTest[elem]);
+                dictIsEnvUsedForTest.Add(elemNameReplacement, 0);
                 envCount++;
                 break;
             case Type.Test:
                 elemNameReplacement = "test" + testCount;
                 dictElemInfo.Add(elemNameReplacement, dictElemInfo[elem]);
                 dictTestRefToEnv.Add(elemNameReplacement, dictTestRefToEnv[elem]);
+                dictIsEnvUsedForTest[dictTestRefToEnv[elem]]++;
                 testCount++;
                 break;
             case Type.Random:
@@ -1443,7 +1444,7 @@ public class UIOrderOfEnvironments : MonoBehaviour
                             List<string> firstAdd = elementsList.GetRange(elementParentIdx, (startIndex - elementParentIdx));
                             foreach (string elemCheck in firstAdd)
                             {
-                                if (NextConsistMatchingElem(nextElem, startIndex, lastIndex, moveUp))
+                                if (NextConsistMatchingElem(elemCheck, startIndex, lastIndex, moveUp))
                                 {
                                     return false;
                                 }
@@ -1566,7 +1567,7 @@ public class UIOrderOfEnvironments : MonoBehaviour
         {
             string newElem = elementsList[i];
             int newTier = dictElemTier[newElem];
-            if (IsElemGroup(newElem))
+            if (IsElemGroup(newElem) && newTier > tier)
             {
                 lowestTier = newTier;
                 Debug.Log("Lowest tier!" + lowestTier);
@@ -1644,7 +1645,7 @@ public class UIOrderOfEnvironments : MonoBehaviour
         Type type;
         bool lastGroup = false;
 
-        foreach (string obj in elementsList)
+        foreach (string obj in elementsList.ToList())
         {
             //get informations of elements
             newTier = dictElemTier[obj];
@@ -1653,6 +1654,7 @@ public class UIOrderOfEnvironments : MonoBehaviour
             if (type == Type.Test && uiExperiment.CurrentExp == UIExperiment.ExpType.CB)
             {
                 DeleteElementInfo(obj);
+                elementsList.Remove(obj);
                 continue;
             }
             //put needed amount of redend signs
@@ -1757,7 +1759,6 @@ public class UIOrderOfEnvironments : MonoBehaviour
 
             if(type == Type.Test && uiExperiment.CurrentExp == UIExperiment.ExpType.CB)
             {
-                DeleteElementInfo(s);
                 continue;
             }
             //put needed amount of tabs
@@ -1841,7 +1842,6 @@ public class UIOrderOfEnvironments : MonoBehaviour
                 else
                 {
                     Debug.LogError("Does it makes here?");
-                    tier--;
                 }
                 startIndex = i + 1;
             }

@@ -220,5 +220,48 @@ namespace Tests
             Assert.True(SharedVariables.testModeActivated);
             Assert.Equal("CBExp", Host.SceneName);
         }
+
+        // The order of elements (issue 24)
+        static Session OneEnvironment(string envs) {
+            return new Session(Base("one.lvl", 1), Level("a", "tagA", "one.lvl", 2), Experiment("x", "MEM", envs));
+        }
+
+        [Fact]
+        public void KeySInCBKeepsTheTestsOfTheOrder() {
+            using Session s = OneEnvironment("{Environment=a.lvl|Test=RecYN,a.lvl,0,20}");
+            string shown = s.Run("click Experiment", "toggle ToggleCB on", "key S", "toggle ToggleMEM on", "show");
+            Assert.Contains("button Button \"Test | RecYN,a(0),20(s)\"", shown);
+        }
+
+        [Fact]
+        public void AnEmptyGroupAndABarBeforeItsSiblingLoadAtTheirTiers() {
+            using Session s = OneEnvironment("{Ordered={}|Text=after}");
+            s.Run("click Experiment", "type CanvasExperiment/InputFieldDesc e", "click CanvasExperiment/ButtonSave");
+            Assert.EndsWith("Envs:{Ordered={}Text=after}", s.Read("Experiments/x.exp").Trim());
+        }
+
+        [Fact]
+        public void DuplicatesCountOnlyTheTestsThatUseTheirEnvironment() {
+            using Session s = OneEnvironment("{Environment=a.lvl|Test=RecYN,a.lvl,0,20}");
+            s.Run("click Experiment", "click ListOrderOfEnvs/a(0)", "click ButtonOrderDuplicate", "click ListOrderOfEnvs/a(1)", "click ButtonOrderDelete");
+            Assert.DoesNotContain("a(1)", s.Run("show"));
+            s.Run("click ListOrderOfEnvs/Test", "click ButtonOrderDuplicate", "click ListOrderOfEnvs/Test#1", "click ButtonOrderDelete",
+                "click ListOrderOfEnvs/a(0)", "click ButtonOrderDelete");
+            Assert.Contains("Delete test method connected to environment before deleting this.", s.Run("show"));
+        }
+
+        [Fact]
+        public void AGroupMovedUpPastItsParentKeepsItsTestAfterTheEnvironment() {
+            using Session s = OneEnvironment("{Ordered={Environment=a.lvl|Text=hi}Random={Ordered={Test=RecYN,a.lvl,0,20}}}");
+            s.Run("click Experiment", "click Random", "click ButtonOrderUp");
+            Assert.Contains("Test element cannot be moved before testable environment!", s.Run("show"));
+        }
+
+        [Fact]
+        public void AGroupWithASubgroupMovesDownPastASiblingGroupWhole() {
+            using Session s = OneEnvironment("{Ordered={Ordered={Text=x}}Random={}}");
+            s.Run("click Experiment", "click Ordered#1", "click ButtonOrderDown", "click CanvasExperiment/ButtonSave");
+            Assert.EndsWith("Envs:{Random={}Ordered={Ordered={Text=x}}}", s.Read("Experiments/x.exp").Trim());
+        }
     }
 }
