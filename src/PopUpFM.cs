@@ -132,6 +132,9 @@ public class PopUpFM : MonoBehaviour
                     {
                         RedIn = input.text;
                     }
+                    input.onValueChanged.AddListener(delegate (string value) {
+                        RedIn = value.Equals(string.Empty) ? "10" : value;
+                    });
                     break;
                 case "GreenIn":
                     if (input.text.Equals(string.Empty))
@@ -142,6 +145,9 @@ public class PopUpFM : MonoBehaviour
                     {
                         GreenIn = input.text;
                     }
+                    input.onValueChanged.AddListener(delegate (string value) {
+                        GreenIn = value.Equals(string.Empty) ? "10" : value;
+                    });
                     break;
                 case "BlueIn":
                     if (input.text.Equals(string.Empty))
@@ -152,6 +158,9 @@ public class PopUpFM : MonoBehaviour
                     {
                         BlueIn = input.text;
                     }
+                    input.onValueChanged.AddListener(delegate (string value) {
+                        BlueIn = value.Equals(string.Empty) ? "10" : value;
+                    });
                     break;
                 default:
                     break;

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.IO;
 using System;
+using System.Text.RegularExpressions;
 
 public class UIEnvironment : MonoBehaviour {
 
@@ -354,10 +355,10 @@ public class UIEnvironment : MonoBehaviour {
     private void GetEnvironmentButtonInfoFromLine(string line)
     {
         string listedBase = string.Empty;
-        string[] keyValues = line.Split(';');
+        string[] keyValues = Regex.Split(line, ";(?=\\w+:)");
         foreach (string kValue in keyValues)
         {
-            string[] kv = kValue.Split(':');
+            string[] kv = kValue.Split(new char[] { ':' }, 2);
 
             switch (kv[0])
             {
@@ -388,6 +389,12 @@ public class UIEnvironment : MonoBehaviour {
 
     private void GetEnviromentsRoomCount(string levelBase)
     {
+        if (!File.Exists(pathLoadableBases + levelBase))
+        {
+            rooms = 0;
+            Debug.Log("Level base not found: " + levelBase);
+            return;
+        }
 
         StreamReader sr = new StreamReader(pathLoadableBases + levelBase, System.Text.Encoding.Default);
         sr.ReadLine();
@@ -430,10 +437,10 @@ public class UIEnvironment : MonoBehaviour {
 
     private void GetLevelInfoFromLine(string line)
     {
-        string[] keyValues = line.Split(';');
+        string[] keyValues = Regex.Split(line, ";(?=\\w+:)");
         foreach (string kValue in keyValues)
         {
-            string[] kv = kValue.Split(':');
+            string[] kv = kValue.Split(new char[] { ':' }, 2);
             
             switch (kv[0])
             {

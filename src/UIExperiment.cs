@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine.EventSystems;
 using UnityEngine;
 using UnityEngine.UI;
@@ -188,16 +189,18 @@ public class UIExperiment : MonoBehaviour
         try
         {
             string line;
-            StreamReader theReader = new StreamReader(pathLoadableExps + fileName, System.Text.Encoding.Default);
-            line = theReader.ReadLine();
-            if (isInfoForButton)
-                GetExperimentButtonInfoFromLine(line);
-            else
+            using (StreamReader theReader = new StreamReader(pathLoadableExps + fileName, System.Text.Encoding.Default))
             {
-                GetExperimentInfoFromLine(line);
-                loadableFileName = fileName;
+                line = theReader.ReadLine();
+                if (isInfoForButton)
+                    GetExperimentButtonInfoFromLine(line);
+                else
+                {
+                    GetExperimentInfoFromLine(line);
+                    loadableFileName = fileName;
+                }
+                theReader.Close();
             }
-            theReader.Close();
         }
         catch (IOException e)
         {
@@ -209,10 +212,10 @@ public class UIExperiment : MonoBehaviour
 
     private void GetExperimentButtonInfoFromLine(string line)
     {
-        string[] experimentInfo = line.Split(';');
+        string[] experimentInfo = Regex.Split(line, ";(?=\\w+:)");
         foreach (string info in experimentInfo)
         {
-            string[] splitByColon = info.Split(':');
+            string[] splitByColon = info.Split(new char[] { ':' }, 2);
             switch (splitByColon[0])
             {
                 case "Exp_name":
@@ -284,11 +287,11 @@ public class UIExperiment : MonoBehaviour
 
     private void GetExperimentInfoFromLine(string line)
     {
-        string[] splitByqSemiColon = line.Split(';');
+        string[] splitByqSemiColon = Regex.Split(line, ";(?=\\w+:)");
         inputTimeLimit.text = string.Empty;
         foreach (string element in splitByqSemiColon)
         {
-            string[] splitByColon = element.Split(':');
+            string[] splitByColon = element.Split(new char[] { ':' }, 2);
             switch (splitByColon[0])
             {
                 case "Exp_name":
@@ -728,6 +731,7 @@ public class UIExperiment : MonoBehaviour
                     break;
             }
 
+            desc = string.Join("<br/>", desc.Split('\n'));
             string modified = string.Format("{0:MM-dd-yy_HH.mm.ss}", System.DateTime.Now);
             string expInfo = string.Format("Exp_name:{0};Type:{1};Tag:{2};Desc:{3};Modified:{4};Envs:{5}",
                                                         name, expType, tag, desc, modified, "{}");
@@ -1077,6 +1081,9 @@ public class UIExperiment : MonoBehaviour
                     {
                         RedIn = input.text;
                     }
+                    input.onValueChanged.AddListener(delegate (string value) {
+                        RedIn = value.Equals(string.Empty) ? "10" : value;
+                    });
                     break;
 
                 case "GreenIn":
@@ -1088,6 +1095,9 @@ public class UIExperiment : MonoBehaviour
                     {
                         GreenIn = input.text;
                     }
+                    input.onValueChanged.AddListener(delegate (string value) {
+                        GreenIn = value.Equals(string.Empty) ? "10" : value;
+                    });
                     break;
 
                 case "BlueIn":
@@ -1099,6 +1109,9 @@ public class UIExperiment : MonoBehaviour
                     {
                         BlueIn = input.text;
                     }
+                    input.onValueChanged.AddListener(delegate (string value) {
+                        BlueIn = value.Equals(string.Empty) ? "10" : value;
+                    });
                     break;
 
 

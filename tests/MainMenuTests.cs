@@ -220,5 +220,37 @@ namespace Tests
             Assert.True(SharedVariables.testModeActivated);
             Assert.Equal("CBExp", Host.SceneName);
         }
+
+        // The environment and experiment screens (issue 24)
+
+        [Fact]
+        public void EnvironmentWhoseBaseIsMissingIsListedAndSelectable() {
+            using Session s = new Session(Base("one.lvl", 1), Level("a", "tagA", "one.lvl", 2), Level("m", "tagM", "gone.lvl", 3));
+            string shown = s.Run("click Environment", "click a", "click m", "show");
+            Assert.Contains("input InputFieldName: \"m\"", shown);
+            Assert.Contains("text TextObjects: 3", shown);
+        }
+
+        [Fact]
+        public void EnvironmentTextKeepsColonsAndSemicolons() {
+            using Session s = Environments();
+            s.Run("click Environment", "type CanvasEnvironment/InputFieldTag t:1", "type CanvasEnvironment/InputFieldDesc \"note: one; two\"",
+                "click CanvasEnvironment/ButtonSave", "click b", "click a");
+            string shown = s.Run("show");
+            Assert.Contains("input InputFieldTag: \"t:1\"", shown);
+            Assert.Contains("input InputFieldDesc: \"note: one; two\"", shown);
+        }
+
+        [Fact]
+        public void ExperimentTextKeepsColonsSemicolonsAndLineBreaks() {
+            using Session s = new Session();
+            s.Run("click Experiment", "click CanvasExperiment/ButtonNew", "type CanvasNewExperiment/InputFieldName m",
+                "type CanvasNewExperiment/InputFieldTag tm", "type CanvasNewExperiment/InputFieldDesc \"one\ntwo\"", "click ButtonCreate");
+            Assert.Contains(";Desc:one<br/>two;Modified:", s.Read("Experiments/m.exp"));
+            s.Run("type CanvasExperiment/InputFieldDesc \"a: b; c\"", "type CanvasExperiment/InputFieldTimeLimit 5", "click CanvasExperiment/ButtonSave");
+            string shown = s.Run("show");
+            Assert.Contains("input InputFieldDesc: \"a: b; c\"", shown);
+            Assert.Contains("input InputFieldTimeLimit: \"5\"", shown);
+        }
     }
 }
