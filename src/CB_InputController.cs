@@ -106,7 +106,7 @@ public class CB_InputController : MonoBehaviour
                     {
                         isPauseTimeAdded = false;
                         pauseBegin = Time.time;
-                        timePausedAt = Time.timeSinceLevelLoad - pauseDuration;
+                        timePausedAt = Time.time - timeSinceLevelLoaded - pauseDuration;
 
                         UI.DisplayCrosshair = true;
                         objChanges.IsChangingPaused = true;
@@ -135,7 +135,7 @@ public class CB_InputController : MonoBehaviour
     {
         if (!isConfirmKeyPressed)
         {
-            if (Input.GetMouseButtonDown(0) || Input.GetKeyDown(confirmKey2))
+            if (Input.GetKeyDown(confirmKey) || Input.GetKeyDown(confirmKey2))
             {
                 isConfirmKeyPressed = true;
                 isCancelKeyPressed = false;
@@ -144,7 +144,7 @@ public class CB_InputController : MonoBehaviour
 
         if (!isCancelKeyPressed)
         {
-            if (Input.GetMouseButtonDown(1) || Input.GetKeyDown(cancelKey2))
+            if (Input.GetKeyDown(cancelKey) || Input.GetKeyDown(cancelKey2))
             {
                 isCancelKeyPressed = true;
                 isConfirmKeyPressed = false;
@@ -202,11 +202,12 @@ public class CB_InputController : MonoBehaviour
                 endType = endTypePrev;
             }
 
-            // A pause in progress is closed here by adding its length, so the total still counts
-            // it.
+            // A pause in progress is added up to now and counted on from here, so each of its
+            // seconds is counted once.
             if (objChanges.IsChangingPaused)
             {
                 pauseDuration += (Time.time - pauseBegin);
+                pauseBegin = Time.time;
                 UI.ShowObjSelectInfo = false;
                 UI.DisplayCrosshair = false;
             }

@@ -298,7 +298,11 @@ public class CB_LevelController : MonoBehaviour
             }
             else if (order2[i].Equals('|'))
             {
-                AddOrderOfEnvElem(order2.Substring(strBeginIndex, i - strBeginIndex), tier, ref envs, ref groups);
+                // A '|' right after a closing brace has no element text before it.
+                if (!order2[i - 1].Equals('}'))
+                {
+                    AddOrderOfEnvElem(order2.Substring(strBeginIndex, i - strBeginIndex), tier, ref envs, ref groups);
+                }
                 strBeginIndex = i + 1;
             }
             else if (order2[i].Equals('}'))

@@ -73,6 +73,7 @@ public class CB_ObjectChanges : MonoBehaviour
 		dictPosCB.Clear ();
 		
 		changingObjects.Clear ();
+		changingObjectsSize = 0;
 		
 		foreach (string key in dictPosChangingObjects.Keys)
 			Destroy (dictPosChangingObjects [key]);

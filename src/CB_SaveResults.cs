@@ -87,7 +87,7 @@ public class CB_SaveResults : MonoBehaviour
 		                                IntsToString (objChanges.ChangeCounts),
 		                                util.GameObjectsToString (objChanges.ChangingObjects),
 		                                util.GameObjectsToString (objChanges.SelectedObjects),
-		                                Time.time - inputCtrl.TimeSinceLevelLoaded);
+		                                Time.time - inputCtrl.TimeSinceLevelLoaded - inputCtrl.PauseDuration);
 		int levelIndex = levelCtrl.CurrentLevelFixedPosition ();
 		Debug.Log ("Results index: " + levelIndex);
 		this.results [levelIndex] = results;

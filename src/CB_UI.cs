@@ -154,7 +154,7 @@ public class CB_UI : VRGUI
 			GUI.color = crosshairColor;
 			GUI.DrawTexture (new Rect ((Screen.width - crosshairSize) / 2,
                             (Screen.height - crosshairSize) / 2,
-                            crosshairSize * 2,
+                            crosshairSize,
                             crosshairSize), 
                             crosshairTexture, 
                             ScaleMode.StretchToFill);

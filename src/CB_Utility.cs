@@ -63,6 +63,7 @@ public class CB_Utility : MonoBehaviour
 		
 		//exp file
 		line = reader.ReadLine();
+		reader.Close();
 		Debug.Log(line);
 		GetExpInfoFromLine(line);
 	}

@@ -78,6 +78,7 @@ namespace Tests
             Assert.Equal("Unlit/Color", Shader("tableP"));
             s.Run("key Space", "wait 2.2");
             Assert.Contains(", a.lvl, 1, NA, 0,1,0, 0, 0, 0, cupF, chairC, tableP, chairC, ", s.Read(TempLog));
+            Assert.InRange(float.Parse(s.Read(TempLog).Split(", ")[^1], System.Globalization.CultureInfo.InvariantCulture), 0f, 0.1f);
         }
 
         [Fact]
@@ -112,6 +113,23 @@ namespace Tests
             string log = s.Read("Results/Test/Tx/Tx - General results.log");
             Assert.StartsWith(Header, log);
             Assert.True(log.IndexOf("a.lvl, 2,") < log.IndexOf("b.lvl, 1,"));
+        }
+
+        [Fact]
+        public void AGroupFollowedByABarAndAnElementRunsBoth() {
+            using Session s = Start("{Random={Environment=a.lvl}|Environment=b.lvl}");
+            s.Run(Skip);
+            s.Run(Skip);
+            Assert.Equal("MainMenu", Host.SceneName, ignoreCase: true);
+            Assert.Contains(", b.lvl, 2, ", s.Read(TempLog));
+        }
+
+        [Fact]
+        public void ARoomWhoseFileIsGoneLeavesNoChangesOfThePreviousRoomRunning() {
+            using Session s = Start("{Environment=a.lvl|Environment=gone.lvl}");
+            s.Run(LookAway[0]);
+            s.Run(Skip);
+            Assert.DoesNotContain("exception", s.Run("wait 0.1"));
         }
 
         [Fact]
