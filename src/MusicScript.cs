@@ -1,7 +1,7 @@
 /*
  * Streams a sound file from the Resources/AudioFiles folder under the data path and plays it when
  * the player is within 4 units and nothing blocks the line from this object to the player. The
- * download starts in Start, and Update attaches the clip once the player exists.
+ * download starts in Start, and Update attaches the clip once the player exists and the download is done.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,7 +21,7 @@ public class MusicScript : MonoBehaviour {
 	void Update()
 	{
 		if (GameObject.FindGameObjectWithTag ("Player") != null) {
-			if (m_get != null && once == true) {
+			if (m_get != null && m_get.isDone && once == true) {
 				Debug.LogWarning ("It is loaded");
 				audioClip = m_get.audioClip;
 				audio.clip = audioClip;
@@ -39,10 +39,9 @@ public class MusicScript : MonoBehaviour {
 				if (hit.collider.tag == "Player" && (Distance (player, sObject) < inRange && counter == 0)) {
 					Debug.Log ("AUDIO STARTED");
 					audio.Play ();
-					// Playback is locked after the first trigger only when the downloaded clip was
-					// attached; without a path it can restart every frame while the player is in
-					// range.
-					if (once == false) {
+					// Playback is locked after the first trigger once the downloaded clip was
+					// attached, or at once when there is no path to download
+					if (once == false || m_get == null) {
 						counter = 1;
 
 					}

@@ -259,9 +259,10 @@ public class ObjectController : MonoBehaviour {
                     IncreaseSpeedMultiplier(false);
                 }
 
-                //Rotate object
+            }
+            if (!isTextBoxSelected) {
+                //Rotate object, in steps or, with a modifier key held, continuously
                 RotateObject();
-
             }
         }
 
@@ -293,6 +294,9 @@ public class ObjectController : MonoBehaviour {
                 }
                 float rotationAmnt = Time.deltaTime * rotateSpeed * dir;
                 selectedObj.transform.Rotate(new Vector3(0, 0, rotationAmnt));
+
+                renewObjInfo = true;
+                UI.ToggleLevelSaved(false);
             }
         }
         else {
@@ -400,6 +404,8 @@ public class ObjectController : MonoBehaviour {
             dictObjOriginalPos.Remove(selectedObj.name);
             dictObjOriginalRot.Remove(selectedObj.name);
             dictObjOriginalScale.Remove(selectedObj.name);
+            dictObjColorsCB.Remove(selectedObj.name);
+            dictObjPositionsCB.Remove(selectedObj.name);
             UI.RemoveListMoveToButton(selectedObj.name);
 
             Destroy(selectedObj);

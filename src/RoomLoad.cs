@@ -72,20 +72,20 @@ public class RoomLoad : MonoBehaviour {
 			string line;
             StreamReader theReader = new StreamReader(path + fileName, Encoding.Default);
 
-			line = theReader.ReadLine();
-            
-            if (destroyRoom)
-            {
-                DestroyPreviousRoom();
-            }
-
-            if (!loadBaseOnly)
-            {
-                LoadLevelBase(line);
-            }
-			
             using (theReader)
 			{
+				line = theReader.ReadLine();
+
+                if (destroyRoom)
+                {
+                    DestroyPreviousRoom();
+                }
+
+                if (!loadBaseOnly)
+                {
+                    LoadLevelBase(line);
+                }
+
 				do {
 					line = theReader.ReadLine(); //ReadLine string by string
 					if (line != null) {
@@ -213,13 +213,13 @@ public class RoomLoad : MonoBehaviour {
 		}
 		
 		if (objectTag.Equals(sPos)) {
-			dicPosCB.Add(objectName, positionCB);
+			dicPosCB[objectName] = positionCB;
 		} else if (objectTag.Equals(sColor)) {
-			dicColorCB.Add(objectName, colorCB);
+			dicColorCB[objectName] = colorCB;
 		}
 
 		if (!loadingBaseObjects) {
-			dicLevelObjects.Add (objectName, originalName);
+			dicLevelObjects[objectName] = originalName;
 		}
 
 		GameObject prefab = null;
@@ -365,7 +365,8 @@ public class RoomLoad : MonoBehaviour {
             SharedVariables.fileNameLevelBase = baseName;
         }
 
-        Load(info.Name, true, false);
+        // the base may lie in a subfolder of the bases folder: Load takes its path from that folder
+        Load(info.FullName.Substring(Path.GetFullPath(levelBasePath).Length), true, false);
     }
 
     private string GetLevelInfoFromLine(string line, string match)
@@ -398,6 +399,10 @@ public class RoomLoad : MonoBehaviour {
             foreach (DirectoryInfo subDir in subDirs)
             {
                 files = subDir.GetFiles(name);
+                if (files.Length > 0)
+                {
+                    break;
+                }
             }
         }
 

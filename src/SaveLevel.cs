@@ -49,7 +49,7 @@ public class SaveLevel : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {  //save original object positions, rotations, scales, names for the file if F5
-		if (Input.GetKeyDown(KeyCode.F5)) {
+		if (Input.GetKeyDown(KeyCode.F5) && FindObjectOfType<UI_levEditor>() != null) { // the RoomBuilder has no level editor to save
             FindObjectOfType<UI_levEditor>().SaveCurrentRoom();
 		}
 	}

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System.Linq;
@@ -1348,10 +1349,19 @@ public class UI_levEditor : MonoBehaviour
                 audio.Stop();
             } else {
                 listenButton.GetComponentInChildren<Text>().text = "Stop";
-                audio.clip = aClip.audioClip;
-                audio.Play();
+                StartCoroutine(PlayWhenLoaded(audio, aClip));
             }
         }
+    }
+
+    // The clip is ready to play only once its file has loaded
+    private IEnumerator PlayWhenLoaded(AudioSource audio, WWW aClip)
+    {
+        while (!aClip.isDone) {
+            yield return null;
+        }
+        audio.clip = aClip.audioClip;
+        audio.Play();
     }
 
     private bool isThereAudio() {

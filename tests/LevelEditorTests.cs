@@ -42,6 +42,17 @@ namespace Tests
         }
 
         [Fact]
+        public void TheBaseFoundInASubfolderOfTheBasesIsLoaded() {
+            // the main menu counts the rooms of the copy in the bases folder itself; the editor looks in subfolders first
+            using Session s = new Session(("LevelBases/one.lvl", "LevelName:one.lvl;LevelBase:NULL;Created:x\n" + Room),
+                ("LevelBases/b/one.lvl", "LevelName:one.lvl;LevelBase:NULL;Created:x\n" + Room.Replace("name:1x10", "name:inner")),
+                ("LevelBases/a/two.lvl", ""), ("LevelBases/c/three.lvl", ""),
+                ("Levels/flat.lvl", "LevelName:flat;LevelBase:one.lvl;Tag:F;Desc:d;Modified:x\n"));
+            s.Run("click Environment", "click CanvasEnvironment/ButtonEdit");
+            Assert.Equal("inner", Assert.Single(Host.SceneObjects(), g => g.CompareTag("base")).name);
+        }
+
+        [Fact]
         public void ShowOpensTheEnvironmentInTestView() {
             using Session s = Open(Objects, true);
             Assert.True(Get("Player").activeSelf);
@@ -181,7 +192,7 @@ namespace Tests
             s.Run("click ButtonMoveTo", "click radio");
             Assert.Contains("dropdown DropdownAudio: 0 of [song.ogg]", s.Run("show"));
             AudioSource source = Get("radio").GetComponent<AudioSource>();
-            s.Run("wait 0.5", "click ListenButton");
+            s.Run("wait 0.5", "click ListenButton", "wait 0.1");
             Assert.True(source.isPlaying);
             s.Run("wait 0.5", "click ListenButton");
             Assert.False(source.isPlaying);
@@ -217,6 +228,12 @@ namespace Tests
         }
 
         [Fact]
+        public void F5InTheRoomBuilderThrowsNothing() {
+            using Session s = new Session();
+            Assert.DoesNotContain("exception:", s.Run("click Environment", "click CanvasEnvironment/ButtonNew", "key F5"));
+        }
+
+        [Fact]
         public void SavedPositionsTurnsAndChangedPositionsComeBackToAThousandth() {
             using Session s = Open(Objects);
             s.Run(Click(Get("chair")), "key R", "click ButtonPosAdv", "type X 1.25", "toggle TogglePositionFX on", "type PosZ_CB 0.75",
@@ -225,6 +242,14 @@ namespace Tests
             Assert.Equal(1.25, chair.position.x, 3);
             Assert.Equal(315, chair.eulerAngles.y, 3);
             Assert.Contains(";positionCB:(1.250, 0.000, 0.750)", s.Read("Levels/flat.lvl"));
+        }
+
+        [Fact]
+        public void AModifierKeyWithATurnKeyTurnsTheObjectSteadily() {
+            using Session s = Open(Objects);
+            string shown = s.Run(Click(Get("chair")), "key LeftShift+T", "show");
+            Assert.NotEqual(Quaternion.identity, Get("chair").transform.rotation);
+            Assert.Contains("text EnvName: VREX Toolbox - flat*", shown);
         }
 
         [Fact]
@@ -237,9 +262,9 @@ namespace Tests
         }
 
         [Fact]
-        public void TestViewStartsASoundWhenThePlayerIsNearAndInSight() {
+        public void TestViewStartsASoundOnceWhenThePlayerIsNearAndInSight() {
             using Session s = Open(Line("Radio", "radio", "(1.0, 0.0, 1.0)", "addedObject") + Line("StartPoint", "start", "(0.0, 1.0, -1.0)", "StartPoint"));
-            Assert.Contains("log: AUDIO STARTED", s.Run("click ButtonToggle3D", "wait 0.1"));
+            Assert.Single(s.Run("click ButtonToggle3D", "wait 0.1").Split('\n'), l => l == "log: AUDIO STARTED");
         }
 
         [Fact]

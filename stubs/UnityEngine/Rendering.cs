@@ -262,13 +262,16 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip c) { }
     }
 
-    /// Reads local files ("file://" addresses or plain paths); there is no network.
+    /// Reads local files ("file://" addresses or plain paths); there is no network. A sound is done
+    /// loading from the next frame on; before that its clip is not there.
     public sealed class WWW
     {
         readonly string path;
+        readonly int frame = Time.frameCount;
         public WWW(string url) { path = url.StartsWith("file://", StringComparison.Ordinal) ? url.Substring(7) : url; }
+        public bool isDone { get { return Time.frameCount > frame; } }
         public AudioClip audioClip {
-            get { return File.Exists(path) ? new AudioClip { name = Path.GetFileNameWithoutExtension(path) } : null; }
+            get { return isDone && File.Exists(path) ? new AudioClip { name = Path.GetFileNameWithoutExtension(path) } : null; }
         }
         public void LoadImageIntoTexture(Texture2D texture) {
             if (File.Exists(path)) texture.LoadImage(File.ReadAllBytes(path));
