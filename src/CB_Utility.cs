@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.VR;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 public class CB_Utility : MonoBehaviour
 {
@@ -70,10 +71,10 @@ public class CB_Utility : MonoBehaviour
 	
 	void GetExpInfoFromLine(string line)
 	{
-		string[] lineInfo = line.Split(';');
+		string[] lineInfo = Regex.Split(line, ";(?=\\w+:)");
 		foreach(string loadableInfo in lineInfo)
 		{
-			string[] type = loadableInfo.Split(':');
+			string[] type = loadableInfo.Split(new char[] { ':' }, 2);
 			
 			switch(type[0])
 			{

@@ -10,6 +10,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -261,13 +262,13 @@ public class MEMExpManager : MonoBehaviour
     private void GetExpInfoFromLine(String line)
     {
         // The line holds ';'-separated Key:value pairs, e.g.
-        // Tag:T1;random:true;Time_limit:60;Envs:{...}; only the text between the first and second
-        // ':' of each pair is kept.
-        string[] lineSplited = line.Split(';');
+        // Tag:T1;random:true;Time_limit:60;Envs:{...}; a pair ends only at a ';' that starts the next
+        // Key:, and its value is all after its first ':'.
+        string[] lineSplited = Regex.Split(line, ";(?=\\w+:)");
 
         foreach (string elem in lineSplited)
         {
-            string[] item = elem.Split(':');
+            string[] item = elem.Split(new char[] { ':' }, 2);
             switch (item[0])
             {
                 case "Type":

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 public class RoomLoad : MonoBehaviour {
 
@@ -371,11 +372,11 @@ public class RoomLoad : MonoBehaviour {
 
     private string GetLevelInfoFromLine(string line, string match)
     {
-        string[] entries = line.Split(';');
+        string[] entries = Regex.Split(line, ";(?=\\w+:)");
 
         foreach (string entry in entries)
         {
-            string[] itemInfo = entry.Split(':');
+            string[] itemInfo = entry.Split(new char[] { ':' }, 2);
 
             if (itemInfo[0].Equals(match))
             {

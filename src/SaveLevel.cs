@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 public class SaveLevel : MonoBehaviour {
 
@@ -139,11 +140,11 @@ public class SaveLevel : MonoBehaviour {
 
     private void GetLevelInfoFromLine(string line)
     {
-        string[] entries = line.Split(';');
+        string[] entries = Regex.Split(line, ";(?=\\w+:)");
 
         foreach (string entry in entries)
         {
-            string[] itemInfo = entry.Split(':');
+            string[] itemInfo = entry.Split(new char[] { ':' }, 2);
 
             switch (itemInfo[0])
             {

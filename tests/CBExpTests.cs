@@ -48,6 +48,12 @@ namespace Tests
         }
 
         [Fact]
+        public void ATextPageKeepsItsColonsAndSemicolons() {
+            using Session s = Start("{Text=Note: one; two}");
+            Assert.Contains("3d text TextElem(Clone): Note: one; two", s.Run("show"));
+        }
+
+        [Fact]
         public void ObjectsSeenThenOutOfViewChangeAtMostOnceASecond() {
             using Session s = Start("{Environment=a.lvl}");
             s.Run(LookAway);

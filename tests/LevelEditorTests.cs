@@ -228,6 +228,14 @@ namespace Tests
         }
 
         [Fact]
+        public void SavingKeepsATagAndDescriptionWithColonsAndSemicolons() {
+            using Session s = new Session(("LevelBases/one.lvl", "LevelName:one.lvl;LevelBase:NULL;Created:x\n" + Room),
+                ("Levels/flat.lvl", "LevelName:flat;LevelBase:one.lvl;Tag:F:1;Desc:a: b; c;Modified:x\n" + Objects));
+            s.Run("click Environment", "click CanvasEnvironment/ButtonEdit", "key F5");
+            Assert.StartsWith("LevelName:flat;LevelBase:one.lvl;Tag:F:1;Desc:a: b; c;Modified:", s.Read("Levels/flat.lvl"));
+        }
+
+        [Fact]
         public void F5InTheRoomBuilderThrowsNothing() {
             using Session s = new Session();
             Assert.DoesNotContain("exception:", s.Run("click Environment", "click CanvasEnvironment/ButtonNew", "key F5"));

@@ -31,6 +31,12 @@ namespace Tests
         }
 
         [Fact]
+        public void TextStageKeepsItsColonsAndSemicolons() {
+            using Session s = Start("{Text=Note: one; two}");
+            Assert.Contains("3d text textElem(Clone): Note: one; two", s.Run("show"));
+        }
+
+        [Fact]
         public void TextStageShowsItsLinesAndNMovesOn() {
             using Session s = Start("{Text=Hello<br/>World|Text=Bye}");
             Assert.Contains("3d text textElem(Clone): Hello\nWorld", s.Run("show"));
