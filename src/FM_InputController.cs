@@ -136,7 +136,7 @@ public class FM_InputController : MonoBehaviour
 	{
 		if(!isConfirmKeyPressed)
 		{
-			if(Input.GetMouseButtonDown(0) || Input.GetKeyDown(confirmKey2))
+			if(Input.GetKeyDown(confirmKey) || Input.GetKeyDown(confirmKey2))
 			{
 				isConfirmKeyPressed = true;
 				isCancelKeyPressed = false;
@@ -144,7 +144,7 @@ public class FM_InputController : MonoBehaviour
 		}
 		if(!isCancelKeyPressed)
 		{
-			if(Input.GetMouseButtonDown(1) || Input.GetKeyDown(cancelKey2))
+			if(Input.GetKeyDown(cancelKey) || Input.GetKeyDown(cancelKey2))
 			{
 				isCancelKeyPressed = true;
 				isConfirmKeyPressed = false;
@@ -229,7 +229,7 @@ public class FM_InputController : MonoBehaviour
 		
 		if(Input.GetKeyDown(confirmKey2))
 		{
-			obj.active.Equals(true); //bool
+			obj.SetActive(true);
 			//position in front of camera
 			obj.transform.position =
 				Camera.main.transform.position + Camera.main.transform.forward * 2;

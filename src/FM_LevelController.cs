@@ -200,7 +200,8 @@ public class FM_LevelController : MonoBehaviour
 			}
 			else if (data[i].Equals('|'))
 			{
-				AddOrderOfEnvElem(data.Substring(index, i - index), tier, ref listEnvs, ref listGroups);
+				if (!data[i - 1].Equals('}'))
+					AddOrderOfEnvElem(data.Substring(index, i - index), tier, ref listEnvs, ref listGroups);
 				index = i + 1;
 			}
 			else if (data[i].Equals('}'))
@@ -349,6 +350,8 @@ public class FM_LevelController : MonoBehaviour
 
 	private void SetTextActive(bool b, string str)
 	{
+		if (textElemInst != null)
+			Destroy(textElemInst);
 		textElemInst = Instantiate(textElem);
 
 		if (textElemInst != null)

@@ -32,6 +32,7 @@ public class FM_ObjectChange : MonoBehaviour
     int frameCount = 0;
     GameObject lastObject;
     public GameObject selectedObject;
+    Dictionary<Renderer, Color> selectedObjColors = new Dictionary<Renderer, Color>();
     [SerializeField]
     Camera centerEye;
     [SerializeField]
@@ -448,6 +449,8 @@ public class FM_ObjectChange : MonoBehaviour
 		                              FindLamps();
 
 	                                   SortRoomObjects();
+		    // A highlight from the study phase goes first, so its restore cannot undo a recolour.
+		    ClearSelection();
                                         ChangeT(1);
 		    spacepressed = false;
 		    spacedisabled = true;
@@ -1317,15 +1320,16 @@ public class FM_ObjectChange : MonoBehaviour
 	    foreach (Renderer r in rList)
 	    {
 	        // Renderer.material returns this renderer's own material instance, so only the
-	        // selected object turns green.
+	        // selected object turns green; its colour is kept for ClearSelection.
 	        Material m = r.material;
+	        selectedObjColors[r] = m.color;
 	        m.color = Color.green;
 	        r.material = m;
 	    }
 	}
 	
 	/// <summary>
-	/// SelectObject saves no earlier colour, so this writes plain white to every child renderer.
+	/// Gives every child renderer back the colour it had before SelectObject tinted it.
 	/// </summary>
 	void ClearSelection()
 	{
@@ -1335,10 +1339,14 @@ public class FM_ObjectChange : MonoBehaviour
         Renderer[] rList = (selectedObject.GetComponentsInChildren<Renderer>());
         foreach (Renderer r in rList)
         {
+            // A door shown since the tint (the change phase closes them) was never tinted.
             Material m = r.material;
-            m.color = Color.white;
+            Color color;
+            if (selectedObjColors.TryGetValue(r, out color))
+                m.color = color;
             r.material = m;
         }
+        selectedObjColors.Clear();
 
 	    selectedObject = null;
 	}

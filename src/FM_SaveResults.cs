@@ -102,7 +102,7 @@ public class FM_SaveResults : MonoBehaviour {
 			                           objChanges.NotGuessed(),
 			                           objChanges.Done(),
 			                           objChanges.Chosen(),
-			                           Time.time - inputCtrl.TimeSinceLevelLoaded);
+			                           Time.time - inputCtrl.TimeSinceLevelLoaded - inputCtrl.PauseDuration);
 		
 
 		// Rows are stored by the level's fixed position rather than by play order, so

@@ -213,7 +213,7 @@ public class FM_UI : VRGUI {
 	private void crosshair() { 
 		if (crosshairTexture != null && displayCrosshair) { 
 			GUI.color = crosshairColor;
-			GUI.DrawTexture (new Rect ((Screen.width - crosshairSize) / 2, ((Screen.height - crosshairSize) / 2), 2 * crosshairSize, crosshairSize),crosshairTexture);
+			GUI.DrawTexture (new Rect ((Screen.width - crosshairSize) / 2, ((Screen.height - crosshairSize) / 2), crosshairSize, crosshairSize),crosshairTexture);
 		}
 	}
 

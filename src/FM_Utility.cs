@@ -81,6 +81,7 @@ public class FM_Utility : MonoBehaviour {
 		// Only the first line is read, so every setting must be on it.
 		StreamReader theReader = new StreamReader (loadableFile, System.Text.Encoding.Default);
 		line = theReader.ReadLine ();
+		theReader.Close ();
 		Debug.Log (line);
 		GetExpInfoFromLine (line);
 	}

@@ -10,24 +10,24 @@ namespace Tests
 {
     public class FMExpTests
     {
-        static string Obj(string original, string name, string position) {
-            return "Original name:" + original + ";name:" + name + ";position:(" + position + ");rotation:(0.0, 0.0, 0.0, 1.0);color:(1,1,1);scale:(1.0, 1.0, 1.0);TAG:addedObject\n";
+        static string Obj(string original, string name, string position, string color = "1,1,1") {
+            return "Original name:" + original + ";name:" + name + ";position:(" + position + ");rotation:(0.0, 0.0, 0.0, 1.0);color:(" + color + ");scale:(1.0, 1.0, 1.0);TAG:addedObject\n";
         }
 
         static readonly string House = Obj("Cup", "c1", "1.2, 1.1, 0.0") + Obj("Cup", "c2", "-1.2, 1.1, 0.0") + Obj("Cup", "c3", "1.2, 1.1, -3.0")
             + Obj("Lamp", "l1", "-1.2, 0.0, 2.0") + Obj("Chair", "ch1", "1.2, 0.0, 2.0") + Obj("Plant", "p2", "-1.2, 0.0, 7.0") + Obj("Book", "b2", "1.2, 1.1, 6.0");
 
         /// Starts the program with the house (or its rooms holding the given objects) and an FM
-        /// experiment, waits the given seconds in the menu, and runs (or tests) the experiment; the
-        /// seed draws the changes.
-        internal static Session Start(int seed, float menuWait = 0, string button = "ButtonRun", string objects = null) {
+        /// experiment (of the given order), waits the given seconds in the menu, and runs (or tests)
+        /// the experiment; the seed draws the changes.
+        internal static Session Start(int seed, float menuWait = 0, string button = "ButtonRun", string objects = null, string envs = "{Environment=h.lvl}") {
             Session s = new Session(("LevelBases/two.lvl", "LevelName:two.lvl;LevelBase:NULL;Created:01-01-26_00.00.00\n"
                     + "Original name:1x2;name:r1;position:(0.0, 0.0, 0.0);rotation:(0.0, 0.0, 0.0, 1.0);scale:(1.0, 1.0, 1.0);TAG:base;doors:0\n"
                     + "Original name:1x1;name:r2;position:(0.0, 0.0, 6.0);rotation:(0.0, 0.0, 0.0, 1.0);scale:(1.0, 1.0, 1.0);TAG:base;doors:1\n"),
                 ("Levels/h.lvl", "LevelName:h;LevelBase:two.lvl;Tag:t;Desc:d;Modified:01-01-26_00.00.00\n"
                     + "Original name:StartPoint;name:StartPoint;position:(0.0, 1.0, -3.0);rotation:(0.0, 0.0, 0.0, 1.0);color:(1,1,1);scale:(1.0, 1.0, 1.0);TAG:StartPoint\n"
                     + (objects ?? House)),
-                ("Experiments/f.exp", "Exp_name:f;Type:FM;Tag:Tf;Desc:d;Modified:2026-01-01;Time_limit:3;Envs:{Environment=h.lvl}\n"));
+                ("Experiments/f.exp", "Exp_name:f;Type:FM;Tag:Tf;Desc:d;Modified:2026-01-01;Time_limit:3;Envs:" + envs + "\n"));
             s.Run("click Experiment", "click Tf", "wait " + menuWait);
             Host.Seed(seed);
             s.Run("click " + button);
@@ -46,6 +46,13 @@ namespace Tests
             Assert.Contains("Player [Player] at (0.0, 1.0, -3.0)", s.Run("objects Player"));
             Assert.Equal(Header, s.Read("Results/Main/Tf/Tf- General results.log"));
             Assert.Equal(Header, s.Read("Results/Temp/Tf/Tf - General results.log"));
+        }
+
+        [Fact]
+        public void AnOrderWithABarAfterAGroupLoadsTheGroupsEnvironment() {
+            using Session s = Start(1, envs: "{Random={Environment=h.lvl}|Text=hello}");
+            Assert.DoesNotContain("exception:", s.All);
+            Assert.Contains("Player [Player] at (0.0, 1.0, -3.0)", s.Run("objects Player"));
         }
 
         [Fact]
@@ -130,6 +137,27 @@ namespace Tests
             s.Run(TurnEast);
             s.Run("hold Mouse0 0.1");
             Assert.Equal(Color.green, GameObject.Find("c3").GetComponent<Renderer>().material.color);
+        }
+
+        [Fact]
+        public void TintingAnotherObjectGivesTheFirstItsOwnColourBack() {
+            using Session s = Start(1, objects: Obj("Cup", "c3", "1.2, 1.1, -3.0", "1,0,0"));
+            s.Run("key LeftAlt");
+            s.Run(TurnEast);
+            s.Run("hold Mouse0 0.1", "axis \"Mouse X\" -6 0.1", "hold Mouse0 0.1");
+            Assert.Equal(Color.red, GameObject.Find("c3").GetComponent<Renderer>().material.color);
+            Assert.DoesNotContain("exception:", s.Run("wait 3")); // the room now tinted gets its doors
+        }
+
+        [Fact]
+        public void AHighlightLeftFromTheStudyGoesBeforeTheObjectIsRecoloured() {
+            using Session s = Start(40);
+            s.Run("key LeftAlt");
+            s.Run(TurnEast);
+            s.Run("hold Mouse0 0.1", "wait 3");
+            GameObject c3 = GameObject.Find("c3");
+            Assert.Equal(1, Object.FindObjectOfType<FM_ObjectChange>().changesDone[c3]);
+            Assert.InRange(c3.GetComponent<Renderer>().material.color.r, 0.9f, 1.1f);
         }
     }
 }
