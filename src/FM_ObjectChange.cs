@@ -32,6 +32,7 @@ public class FM_ObjectChange : MonoBehaviour
     int frameCount = 0;
     GameObject lastObject;
     public GameObject selectedObject;
+    Dictionary<Renderer, Color> selectedObjColors = new Dictionary<Renderer, Color>();
     [SerializeField]
     Camera centerEye;
     [SerializeField]
@@ -293,7 +294,7 @@ public class FM_ObjectChange : MonoBehaviour
             }else if (Input.GetKeyDown(KeyCode.F))
             {
                 // F teleports without calling Pause, so the canvas stays open and timeScale stays
-                // 0.
+                // 0; after the last gate MoveNextRoom closes it for the fade.
                 teleenabled=true;
                 MoveNextRoom();
             }
@@ -448,6 +449,8 @@ public class FM_ObjectChange : MonoBehaviour
 		                              FindLamps();
 
 	                                   SortRoomObjects();
+		    // A highlight from the study phase goes first, so its restore cannot undo a recolour.
+		    ClearSelection();
                                         ChangeT(1);
 		    spacepressed = false;
 		    spacedisabled = true;
@@ -1170,6 +1173,10 @@ public class FM_ObjectChange : MonoBehaviour
             if (telenr == telegates.Count)
             {
                 Debug.Log("ruumid otsas");
+                // F gets here with the answer canvas open and time stopped, which would hold the
+                // fade; closing the canvas lets time run again.
+                if (canvas.gameObject.activeInHierarchy)
+                    Pause();
 				FUI.FadeIn = true;
             }
             else
@@ -1317,15 +1324,16 @@ public class FM_ObjectChange : MonoBehaviour
 	    foreach (Renderer r in rList)
 	    {
 	        // Renderer.material returns this renderer's own material instance, so only the
-	        // selected object turns green.
+	        // selected object turns green; its colour is kept for ClearSelection.
 	        Material m = r.material;
+	        selectedObjColors[r] = m.color;
 	        m.color = Color.green;
 	        r.material = m;
 	    }
 	}
 	
 	/// <summary>
-	/// SelectObject saves no earlier colour, so this writes plain white to every child renderer.
+	/// Gives every child renderer back the colour it had before SelectObject tinted it.
 	/// </summary>
 	void ClearSelection()
 	{
@@ -1335,10 +1343,14 @@ public class FM_ObjectChange : MonoBehaviour
         Renderer[] rList = (selectedObject.GetComponentsInChildren<Renderer>());
         foreach (Renderer r in rList)
         {
+            // A door shown since the tint (the change phase closes them) was never tinted.
             Material m = r.material;
-            m.color = Color.white;
+            Color color;
+            if (selectedObjColors.TryGetValue(r, out color))
+                m.color = color;
             r.material = m;
         }
+        selectedObjColors.Clear();
 
 	    selectedObject = null;
 	}
