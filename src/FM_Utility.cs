@@ -10,6 +10,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Linq;
 using UnityEngine.VR;
 
@@ -89,12 +90,11 @@ public class FM_Utility : MonoBehaviour {
 	// loaded expfile's line content transferred to variables
 	private void GetExpInfoFromLine(string line) {
 		// The line holds key:value pairs split by semicolons; for example
-		// "Exp_name:A;Time_limit:60" sets textExpName to "A" and timeLimit to 60. Only the text
-		// between the first and any second colon is kept, and a trailing semicolon gives an empty
-		// key that just logs a warning.
-		string[] arr = line.Split (';');
+		// "Exp_name:A;Time_limit:60" sets textExpName to "A" and timeLimit to 60. A pair ends only at
+		// a semicolon that starts the next key, and its value is all after its first colon.
+		string[] arr = Regex.Split (line, ";(?=\\w+:)");
 		foreach(string s in arr) {
-			string[] opArr = s.Split (':');
+			string[] opArr = s.Split (new char[] { ':' }, 2);
 			switch (opArr[0]) {
 			case "Exp_name":
 				textExpName = opArr [1];

@@ -49,6 +49,12 @@ namespace Tests
         }
 
         [Fact]
+        public void ATextPageKeepsItsColonsAndSemicolons() {
+            using Session s = Start(1, envs: "{Text=Note: one; two}");
+            Assert.Contains("3d text TextElem(Clone): Note: one; two", s.Run("show"));
+        }
+
+        [Fact]
         public void AnOrderWithABarAfterAGroupLoadsTheGroupsEnvironment() {
             using Session s = Start(1, envs: "{Random={Environment=h.lvl}|Text=hello}");
             Assert.DoesNotContain("exception:", s.All);
