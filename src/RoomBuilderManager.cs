@@ -146,7 +146,7 @@ public class RoomBuilderManager : MonoBehaviour
 
     public void MoveRoom(int dir)
     {
-        if (!isRoomSet && addableRoom)
+        if (!isRoomSet && addableRoom && exitToMatch > -1)
         {
             UpdateExitIndex(dir);
             ConnectAddedRoom(dir);
@@ -155,7 +155,7 @@ public class RoomBuilderManager : MonoBehaviour
 
     public void RotateRoom(int dir)
     {
-        if (!isRoomSet && addableRoom)
+        if (!isRoomSet && addableRoom && exitToMatch > -1)
         {
             UpdateAddableExit(dir);
             ConnectAddedRoom(dir);
@@ -177,7 +177,10 @@ public class RoomBuilderManager : MonoBehaviour
             {
                 connections = addableRoom.GetConnections();
                 Destroy(addableRoom.gameObject);
-                allExits[exitToMatch].isAvailable = true;
+                if (exitToMatch > -1)
+                {
+                    allExits[exitToMatch].isAvailable = true;
+                }
             }
             else
             {
@@ -196,7 +199,7 @@ public class RoomBuilderManager : MonoBehaviour
 
     public void SetCurrentRoom()
     {
-        if (!isRoomSet)
+        if (!isRoomSet && exitToMatch > -1)
         {
             if (!addableRoom)
             {
@@ -270,7 +273,10 @@ public class RoomBuilderManager : MonoBehaviour
         if (addableExit && !isRoomSet)
         {
             Destroy(addableRoom.gameObject);
-            allExits[exitToMatch].isAvailable = true;
+            if (exitToMatch > -1)
+            {
+                allExits[exitToMatch].isAvailable = true;
+            }
             isRoomSet = true;
             addableExit = null;
             addableRoom = null;
@@ -355,6 +361,8 @@ public class RoomBuilderManager : MonoBehaviour
                     allExit.gameObject.transform.position == roomExit.gameObject.transform.position)
                 {
                     AddExitsToMap(allExit, roomExit);
+                    allExit.isAvailable = false;
+                    roomExit.isAvailable = false;
                     addableRoomExits.Remove(roomExit);
                     Debug.Log("Found match for exit");
                     break;
@@ -386,7 +394,7 @@ public class RoomBuilderManager : MonoBehaviour
 
     private void SavePreviousExits()
     {
-        if (addableRoom)
+        if (addableRoom && addableRoom != startComponent)
         {
             AddRoomsExitsToList(addableRoom.GetConnections(), exitToMatch);
         }
@@ -460,7 +468,7 @@ public class RoomBuilderManager : MonoBehaviour
         {
             addableRoom = room;
             addableExit = room.GetConnections()[0];
-            exitToMatch = allExits[exitToMatch].isAvailable ? exitToMatch : GetFirstFreeExit();
+            exitToMatch = exitToMatch > -1 && allExits[exitToMatch].isAvailable ? exitToMatch : GetFirstFreeExit();
             if (exitToMatch > -1)
             {
                 ConnectAddedRoom(-1);

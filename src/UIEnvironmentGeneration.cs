@@ -138,8 +138,11 @@ public class UIEnvironmentGeneration : MonoBehaviour
 
     public int GetRoomsCount()
     {
-        int val = 1;
-        int.TryParse(textRooms.text, out val);
+        int val;
+        if (!int.TryParse(textRooms.text, out val))
+        {
+            val = 1;
+        }
         return val;
     }
 

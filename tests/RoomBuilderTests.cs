@@ -142,6 +142,31 @@ namespace Tests
         }
 
         [Fact]
+        public void MovingAroundTheStartRoomVisitsEachExitOnce() {
+            using Session s = Open();
+            s.Run("click ButtonManual", "click ButtonSet");
+            Transform added = Rooms().Single(r => r.transform.position != Vector3.zero).transform;
+            Vector3 first = added.position;
+            s.Run("key D", "key D", "key D", "key D");
+            Assert.True(added.position == first);
+        }
+
+        [Fact]
+        public void ExitsThatMeetWhenARoomIsSetTakeNoFurtherRoom() {
+            using Session s = Open();
+            // north and east of the start room, then the room that closes the square between them
+            s.Run("click ButtonManual", "click ButtonSet", "click ButtonSet", "key D", "key D", "key D", "key D", "click ButtonSet",
+                "key D", "key D", "click ButtonSet");
+            GameObject[] set = Rooms();
+            Transform added = set.Single(r => r.transform.position == new Vector3(0, 0, 8)).transform;
+            Assert.Contains(set, r => r.transform.position == new Vector3(4, 0, 4));
+            for (int i = 0; i < 12; i++) {
+                s.Run("key D");
+                Assert.DoesNotContain(set, r => r.transform != added && r.transform.position == added.position);
+            }
+        }
+
+        [Fact]
         public void TheSavedDoorwaysAreTheOpenOnes() {
             using Session s = Open();
             s.Run("click ButtonManual", "click ButtonSet");
