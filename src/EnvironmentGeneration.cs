@@ -192,6 +192,7 @@ public class EnvironmentGeneration : MonoBehaviour
         listAllExits.Clear();
         dictExitOfUnit.Clear();
         dictUnitDoors.Clear();
+        firstObjectGeneration = true;
     }
 
     public void DeleteEnvironmentRoom(Unit room)
@@ -307,7 +308,7 @@ public class EnvironmentGeneration : MonoBehaviour
             {
                 if (firstObjectGeneration)
                 {
-                    //If this is the first time the objects where generated(after loading a level)
+                    //If this is the first time the objects where generated(after building an environment)
                     //save their initial values so that these values can be retored on second generation
                     objGen.SaveInitialValues();
                     firstObjectGeneration = false;
@@ -332,6 +333,7 @@ public class EnvironmentGeneration : MonoBehaviour
             if (objGen != null)
             {
                 objGen.delete();
+                objGen.RestoreInitialValues();
                 RestoreInnerconnections(unit);
                 uiRoomBuilder.ToggleEnvSaveState(false);
             }

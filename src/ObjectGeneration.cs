@@ -17,6 +17,7 @@ public class ObjectGeneration : MonoBehaviour {
 
     public void startGeneration(){
 		RestoreInitialValues();
+		smallExits.Clear();
 		
 		Innerconnection[] innerconnections = GetComponent<Unit>().getInnerConnections();
 		placeObjects(innerconnections);
@@ -32,12 +33,10 @@ public class ObjectGeneration : MonoBehaviour {
 
 		Innerconnection exit = sExits[i];
 		string tag = exit.tags[UnityEngine.Random.Range(0, exit.tags.Length)];
-		if(pickObjects(exit, smallObjects, tag)){
-			sExits.Remove(exit);
-			placeSmallerObjects(sExits);
-			return true;
-		}
-		return false;
+		bool placed = pickObjects(exit, smallObjects, tag);
+		sExits.Remove(exit);
+		placeSmallerObjects(sExits);
+		return placed;
 	}
 
 	private void placeObjects(Innerconnection[] innerconnections){
@@ -61,6 +60,7 @@ public class ObjectGeneration : MonoBehaviour {
 			Innerconnection spawnedExit = getRandomExitWithTag(spawned.getInnerConnections(), tag);
 			if(spawnedExit == null){
 				Debug.Log("Object " + spawned.name + " is wrongly configured (Tags in Unit are not present in Innerconnection) - "  + tag);
+				Destroy(spawned.gameObject);
 				return false;
 			}
 			connector.joinInnerconnections(exit, spawnedExit);
@@ -105,7 +105,7 @@ public class ObjectGeneration : MonoBehaviour {
 		List<Unit> list = new List<Unit>();
 		foreach(Unit unitt in unitList){
 			List<string> listUnits = new List<string>(unitt.tags);
-			if(listUnits.Contains(tag)){
+			if(listUnits.Contains(tag) && unitt.amount > 0){
 				list.Add(unitt);
 			}
 		}

@@ -84,6 +84,24 @@ namespace Tests
             s.Run("click UIAutoGen/ButtonRemoveFurnish");
             Assert.DoesNotContain(Host.SceneObjects(), g => g.GetComponent<Unit>() != null && !g.CompareTag("base"));
         }
+
+        [Fact]
+        public void FurnishPlacesEachObjectNoMoreThanItsAmount() {
+            using Session s = Open();
+            s.Run("slide SliderRooms 10", "toggle Toggle1x1 off", "toggle Toggle1x1.5 off", "click ButtonBuild", "wait 1", "click UIAutoGen/ButtonFurnish");
+            Unit[] placed = Host.SceneObjects().Select(g => g.GetComponent<Unit>()).Where(u => u != null && u.groundObject).ToArray();
+            // four ground objects of an amount of 10 each, for 80 slots
+            Assert.Equal(40, placed.Length);
+        }
+
+        [Fact]
+        public void FurnishingAgainAndAfterANewBuildGivesEachObjectItsAmountAgain() {
+            using Session s = Open();
+            s.Run("slide SliderRooms 10", "toggle Toggle1x1 off", "toggle Toggle1x1.5 off", "click ButtonBuild", "wait 1",
+                "click UIAutoGen/ButtonFurnish", "click UIAutoGen/ButtonFurnish", "click ButtonBuild", "wait 1",
+                "click UIAutoGen/ButtonFurnish", "click UIAutoGen/ButtonFurnish");
+            Assert.All(Player.Placeholders.GroundObjects, name => Assert.Equal(10, Host.SceneObjects().Count(g => g.name == name + "(Clone)")));
+        }
     
         [Fact]
         public void SwitchingModesWithUnsavedWorkAsksFirst() {
