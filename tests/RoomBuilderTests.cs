@@ -84,6 +84,24 @@ namespace Tests
             s.Run("click UIAutoGen/ButtonRemoveFurnish");
             Assert.DoesNotContain(Host.SceneObjects(), g => g.GetComponent<Unit>() != null && !g.CompareTag("base"));
         }
+
+        [Fact]
+        public void FurnishPlacesEachObjectNoMoreThanItsAmount() {
+            using Session s = Open();
+            s.Run("slide SliderRooms 10", "toggle Toggle1x1 off", "toggle Toggle1x1.5 off", "click ButtonBuild", "wait 1", "click UIAutoGen/ButtonFurnish");
+            Unit[] placed = Host.SceneObjects().Select(g => g.GetComponent<Unit>()).Where(u => u != null && u.groundObject).ToArray();
+            // four ground objects of an amount of 10 each, for 80 slots
+            Assert.Equal(40, placed.Length);
+        }
+
+        [Fact]
+        public void FurnishingAgainAndAfterANewBuildGivesEachObjectItsAmountAgain() {
+            using Session s = Open();
+            s.Run("slide SliderRooms 10", "toggle Toggle1x1 off", "toggle Toggle1x1.5 off", "click ButtonBuild", "wait 1",
+                "click UIAutoGen/ButtonFurnish", "click UIAutoGen/ButtonFurnish", "click ButtonBuild", "wait 1",
+                "click UIAutoGen/ButtonFurnish", "click UIAutoGen/ButtonFurnish");
+            Assert.All(Player.Placeholders.GroundObjects, name => Assert.Equal(10, Host.SceneObjects().Count(g => g.name == name + "(Clone)")));
+        }
     
         [Fact]
         public void SwitchingModesWithUnsavedWorkAsksFirst() {
@@ -139,6 +157,31 @@ namespace Tests
             }).ToArray();
             Vector3[] exits = { new Vector3(0, 0, 4), new Vector3(0, 0, -4), new Vector3(4, 0, 0), new Vector3(-4, 0, 0) };
             Assert.All(exits, e => Assert.Contains(reached, r => r == e));
+        }
+
+        [Fact]
+        public void MovingAroundTheStartRoomVisitsEachExitOnce() {
+            using Session s = Open();
+            s.Run("click ButtonManual", "click ButtonSet");
+            Transform added = Rooms().Single(r => r.transform.position != Vector3.zero).transform;
+            Vector3 first = added.position;
+            s.Run("key D", "key D", "key D", "key D");
+            Assert.True(added.position == first);
+        }
+
+        [Fact]
+        public void ExitsThatMeetWhenARoomIsSetTakeNoFurtherRoom() {
+            using Session s = Open();
+            // north and east of the start room, then the room that closes the square between them
+            s.Run("click ButtonManual", "click ButtonSet", "click ButtonSet", "key D", "key D", "key D", "key D", "click ButtonSet",
+                "key D", "key D", "click ButtonSet");
+            GameObject[] set = Rooms();
+            Transform added = set.Single(r => r.transform.position == new Vector3(0, 0, 8)).transform;
+            Assert.Contains(set, r => r.transform.position == new Vector3(4, 0, 4));
+            for (int i = 0; i < 12; i++) {
+                s.Run("key D");
+                Assert.DoesNotContain(set, r => r.transform != added && r.transform.position == added.position);
+            }
         }
 
         [Fact]
