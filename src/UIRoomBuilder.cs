@@ -229,13 +229,15 @@ public class UIRoomBuilder : MonoBehaviour {
 	} // End InitUIAutoGen.
 
 	/// <summary>
-	/// TryParse overwrites result with 0 when it fails, so the starting 1 is never returned. For
-	/// example, a label of "5" gives 5, while "5.5" from a non-whole-number slider gives 0.
+	/// A label of "5" gives 5, while one that is no whole number, such as "5.5" from a
+	/// non-whole-number slider, gives 1.
 	/// </summary>
 	public int GetRoomsCount() {
-		int result = 1;
+		int result;
 
-		int.TryParse(textRooms.text, out result);
+		if (!int.TryParse(textRooms.text, out result)) {
+			result = 1;
+		}
 
 		return result;
 	}
