@@ -294,7 +294,7 @@ public class FM_ObjectChange : MonoBehaviour
             }else if (Input.GetKeyDown(KeyCode.F))
             {
                 // F teleports without calling Pause, so the canvas stays open and timeScale stays
-                // 0; after the last gate MoveNextRoom closes it for the fade.
+                // 0.
                 teleenabled=true;
                 MoveNextRoom();
             }
@@ -1173,10 +1173,6 @@ public class FM_ObjectChange : MonoBehaviour
             if (telenr == telegates.Count)
             {
                 Debug.Log("ruumid otsas");
-                // F gets here with the answer canvas open and time stopped, which would hold the
-                // fade; closing the canvas lets time run again.
-                if (canvas.gameObject.activeInHierarchy)
-                    Pause();
 				FUI.FadeIn = true;
             }
             else

@@ -127,7 +127,7 @@ namespace Tests
             using Session s = Start(239, button: "ButtonTest");
             s.Run("wait 3.1");
             s.Run(TurnEast);
-            s.Run(Click, "key A", Click, "key F", Click, Click, "key W", Click, "key F", "wait 2.1");
+            s.Run(Click, "key A", Click, "key F", Click, Click, "key F", "key W", "wait 2.1");
             Assert.Equal("MainMenu", Host.SceneName, ignoreCase: true);
             string row = ", h.lvl, 1, c2,swapped, b2,colorchange, c1,swappedl1,deletedp2,colorchange, c1swappedc2swappedl1deletedp2colorchange, c2,swappedb2,colorchange, ";
             string[] log = s.Read("Results/Test/Tf/Tf - General results.log").Split("\r\n");
