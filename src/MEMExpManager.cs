@@ -201,10 +201,7 @@ public class MEMExpManager : MonoBehaviour
 
     private void GetSharedVariables()
     {
-        string file_name = SharedVariables.fileNameExperiment;
-        bool bool_testmode = SharedVariables.testModeActivated;
-
-        LoadExperiment(file_name);
+        LoadExperiment(SharedVariables.fileNameExperiment);
     }
 
     /* Load save file and start game */
@@ -381,18 +378,18 @@ public class MEMExpManager : MonoBehaviour
         SetPlayerControllerPosition();
     }
 
-    private void AssignMemoryPlayerParameters(string param)
+    private void AssignMemoryPlayerParameters(string timeLimit)
     {
         // Sets the timer to the given whole number, clears the PlayerManager ended flag and starts
         // the timer; Int32.Parse throws on text that isn't an integer.
         Timer timer = player.GetComponentInChildren<Timer>();
 
-        Debug.Log(param);
-        timer.time = Int32.Parse(param);
+        Debug.Log(timeLimit);
+        timer.time = Int32.Parse(timeLimit);
         
-        PlayerManager Player_manager = player.GetComponentInChildren<PlayerManager>();
+        PlayerManager playerManager = player.GetComponentInChildren<PlayerManager>();
         
-        Player_manager.setEnded(false);
+        playerManager.setEnded(false);
         timer.startTimer();
     }
 
@@ -402,8 +399,7 @@ public class MEMExpManager : MonoBehaviour
         if (type == TestType.RecYN)
         {
             // The limit comes from the test's own spec, not from the experiment-wide Time_limit.
-            int theTime = dictTestTimeLimit[testName];
-            AssignMemoryPlayerParameters(theTime.ToString());
+            AssignMemoryPlayerParameters(dictTestTimeLimit[testName].ToString());
 
             //rename anchor, not optimal but works now for the Unity 5.2.0f4
             GameObject anchor = GameObject.FindGameObjectWithTag("UIAnchor");
@@ -459,20 +455,19 @@ public class MEMExpManager : MonoBehaviour
         {
             // Set up like RecYN, but with ForcedChoiceForObjectControl, the forced-choice
             // instruction canvas and no placement area.
-            int theTime = dictTestTimeLimit[testName];
-            AssignMemoryPlayerParameters(theTime.ToString());
+            AssignMemoryPlayerParameters(dictTestTimeLimit[testName].ToString());
 
             //rename anchor, not optimal but works now for the Unity 5.2.0f4
             GameObject anchor = GameObject.FindGameObjectWithTag("UIAnchor");
             Debug.Log("Anchor: " + anchor.transform);
             Destroy(player.GetComponent<ForcedChoiceForObjectControl>());
-            ForcedChoiceForObjectControl controller2 = player.AddComponent<ForcedChoiceForObjectControl>();
+            ForcedChoiceForObjectControl fieldController = player.AddComponent<ForcedChoiceForObjectControl>();
             
-			controller2.UIAnchor = anchor.transform;
-            controller2.expName = textExpName;
-            controller2.instructions = this.textInstructions;
-            controller2.randomize = bool.Parse(this.textRandom);
-            controller2.canvas = forcedchoice_obj_instructions;
+			fieldController.UIAnchor = anchor.transform;
+            fieldController.expName = textExpName;
+            fieldController.instructions = this.textInstructions;
+            fieldController.randomize = bool.Parse(this.textRandom);
+            fieldController.canvas = forcedchoice_obj_instructions;
 
             room.SetActive(true);
             // Collected after the room is activated and handed to StartControl.
@@ -495,17 +490,17 @@ public class MEMExpManager : MonoBehaviour
                 distractorObjects.AddRange(dictDistractors[testName].ToList());
             }
 
-            controller2.OriginalObjects = dictEnvAllObjects[relatedEnvName];
+            fieldController.OriginalObjects = dictEnvAllObjects[relatedEnvName];
             
             foreach (string item in distractorObjects)
             {
-                if (!controller2.OriginalObjects.ContainsKey(item))
+                if (!fieldController.OriginalObjects.ContainsKey(item))
                 {
-                    controller2.OriginalObjects.Add(item, item);
+                    fieldController.OriginalObjects.Add(item, item);
                 }
             }
 
-            controller2.StartControl(originalObjectsList, distractorObjects, innerconnectionObjects);
+            fieldController.StartControl(originalObjectsList, distractorObjects, innerconnectionObjects);
         }
         else if (type == TestType.FreeType)
         {
@@ -559,10 +554,10 @@ public class MEMExpManager : MonoBehaviour
 	void GetAllScreenshots(){
 		allScreenshots = new Dictionary<string, Texture2D> ();
 
-		IList<FileInfo> fileNames = new DirectoryInfo (screenshotDirectoryPath).GetFiles ("*.*");
+		IList<FileInfo> files = new DirectoryInfo (screenshotDirectoryPath).GetFiles ("*.*");
 
-		foreach (FileInfo filename in fileNames) {
-			allScreenshots.Add (filename.Name, LoadPNG(filename.FullName));
+		foreach (FileInfo file in files) {
+			allScreenshots.Add (file.Name, LoadPNG(file.FullName));
 		}
 	}
 
@@ -571,10 +566,10 @@ public class MEMExpManager : MonoBehaviour
     /// </summary>
     private void DisableDetectionComponents()
     {
-        DetectObjects getDetectObject = player.GetComponentInChildren<DetectObjects>();
-        if (getDetectObject != null)
+        DetectObjects detect = player.GetComponentInChildren<DetectObjects>();
+        if (detect != null)
         {
-            getDetectObject.enabled = false;
+            detect.enabled = false;
         }
     }
 
@@ -643,7 +638,7 @@ public class MEMExpManager : MonoBehaviour
 		foreach (KeyValuePair<string, Texture2D> entry in textures)
 		{
 			if (!Directory.Exists (screenshotDirectoryPath))
-				Directory.CreateDirectory ("Screenshots/");
+				Directory.CreateDirectory (screenshotDirectoryPath);
 			// Encode texture into PNG
 			File.WriteAllBytes(screenshotDirectoryPath+ entry.Key + ".png", entry.Value.EncodeToPNG());
 		}
@@ -793,27 +788,27 @@ public class MEMExpManager : MonoBehaviour
                 // Test spec is Type, a second field, envIndex, timeLimit, then optional
                 // distractors; e.g. RecYN,x,0,30,vase,clock is a yes/no test on the first
                 // environment with limit 30 and distractors vase and clock.
-                string[] textDetails = innerItem[1].Split(',');
-                string car = textDetails[0];
+                string[] testDetails = innerItem[1].Split(',');
+                string testTypeName = testDetails[0];
                 
                 dictEnvType.Add(tempName, EnvType.Test);
                 string envRef = LookForSuitableEnv(tempName, listEnvs);
                 // A count above zero makes the environment keep and store its objects when it
                 // runs.
                 dictIsEnvUsedForTest[envRef]++;
-                dictEnvTestType[tempName] = ConvertStringToTestType(car);
+                dictEnvTestType[tempName] = ConvertStringToTestType(testTypeName);
                 dictTestRefToEnv.Add(tempName, envRef);
 
                 int testingTime = 0;
                 // TryParse leaves 0 when the field isn't a number.
-                Int32.TryParse(textDetails[3], out testingTime); //testing limit here
+                Int32.TryParse(testDetails[3], out testingTime); //testing limit here
                 dictTestTimeLimit.Add(tempName, testingTime);
                 
                 // Get the distractors to use on the test
-                if (textDetails.Length > 4)
+                if (testDetails.Length > 4)
                 {
                     // Every field after the fourth is a distractor name.
-                    var distractors = textDetails.ToList().GetRange(4, textDetails.Length - 4);
+                    var distractors = testDetails.ToList().GetRange(4, testDetails.Length - 4);
                     dictDistractors.Add(tempName, distractors.ToArray());
                 }
                 
@@ -973,8 +968,7 @@ public class MEMExpManager : MonoBehaviour
 				foreach (string item in splittedString) {
 					Debug.Log (item);
 				}
-				string txt = string.Join ("\n", splittedString);
-				tm.text = txt;
+				tm.text = string.Join ("\n", splittedString);
 			}
 		}
      }
