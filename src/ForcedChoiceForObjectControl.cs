@@ -111,8 +111,7 @@ public class ForcedChoiceForObjectControl : MonoBehaviour {
 	public void StartControl( List<string> objectsThatUserSaw, List<string> distractors, Innerconnection[] connections ) {
         Debug.Log ("Starts control!!");
 		if (canvas.activeSelf) {
-			Text buttons = canvas.GetComponentInChildren<Text>();
-			buttons.text = instructions;
+			canvas.GetComponentInChildren<Text>().text = instructions;
 		}
         initialObjectsThatUserSaw = string.Join(",", objectsThatUserSaw.ToArray());
         initialDistractors = string.Join(",", distractors.ToArray());
@@ -181,12 +180,12 @@ public class ForcedChoiceForObjectControl : MonoBehaviour {
 
 	// Save results to a .log file
     private void SaveResults() {
-        string temp = expResultPath;
+        string resultPath = expResultPath;
         if (SharedVariables.testModeActivated) {
-            temp = expResultTestPath;
+            resultPath = expResultTestPath;
         }
         string datetime = string.Format("{0:yy-MM-dd HH.mm.ss}", System.DateTime.Now);
-        string path = temp + expTag + " - General results.log";
+        string path = resultPath + expTag + " - General results.log";
         string objHit = GetSavableLine (listObjectsHit);
         string objMiss = GetSavableLine (listObjectsMiss);
         string objCorrRej = GetSavableLine (listObjectsCorrectlyRej);
@@ -201,11 +200,11 @@ public class ForcedChoiceForObjectControl : MonoBehaviour {
 
     private string GetSavableLine (List<Unit> units) {
         string temp = string.Empty;
-        string[] devtemp = new string[units.Count];
+        string[] names = new string[units.Count];
         for (int i = 0; i < units.Count; i++) {
-            devtemp [i] = units [i].name.Split ('(') [0];
+            names [i] = units [i].name.Split ('(') [0];
         }
-        temp = string.Join (",", devtemp);
+        temp = string.Join (",", names);
         if (temp.Equals(string.Empty)) {
             temp = "NA";
         }
