@@ -207,12 +207,12 @@ public class YesNo : MonoBehaviour {
     }
 
     private void saveResults () {
-        string temp = expResultPath;
+        string resultPath = expResultPath;
         if (SharedVariables.testModeActivated) {
-            temp = expResultTestPath;
+            resultPath = expResultTestPath;
         }
         string datetime = string.Format("{0:yy-MM-dd HH.mm.ss}", System.DateTime.Now);
-        string path = temp + expTag + " - General results.log";
+        string path = resultPath + expTag + " - General results.log";
         string envName = expManager.DictEnvInfo [expManager.DictTestRefToEnv [expManager.CurrentEnvName ()]];
         int order = expManager.TestOrder;
         File.AppendAllText (path, string.Format ("{0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}, {9}, {10}, {11}\r\n", 
