@@ -34,8 +34,8 @@ public class YesNoScreenshots : MonoBehaviour {
 	/// Index of the next image to show; previousFileName holds the image on screen, which the next
 	/// answer is scored against.
 	/// </summary>
-	private int i;
-	private String filenames;
+	private int imageIndex;
+	private String correctFileName;
 	private String qText;
     private String previousFileName;
     /// <summary>
@@ -150,14 +150,14 @@ public class YesNoScreenshots : MonoBehaviour {
 
 
 	/// <summary>
-	/// The shown image is a target when its name contains filenames; yes on a target or no on a
-	/// non-target is correct. For example, with filenames screenshot, answering no to screenshot_2
+	/// The shown image is a target when its name contains correctFileName; yes on a target or no on a
+	/// non-target is correct. For example, with correctFileName screenshot, answering no to screenshot_2
 	/// is incorrect.
 	/// </summary>
 	private void CheckAnswer(bool answer){
         if (answer)
         {
-            if (previousFileName.Contains(filenames))
+            if (previousFileName.Contains(correctFileName))
             {
                 correct.Add(previousFileName);
             }
@@ -168,7 +168,7 @@ public class YesNoScreenshots : MonoBehaviour {
         }
         else
         {
-            if (previousFileName.Contains(filenames))
+            if (previousFileName.Contains(correctFileName))
             {
                 incorrect.Add(previousFileName);
             }
@@ -191,10 +191,10 @@ public class YesNoScreenshots : MonoBehaviour {
 	/// written as soon as the images run out.
 	/// </summary>
 	private void showNextImage(){
-		if(i<files.Count ){
-            previousFileName = files.ElementAt(i).Key; 
-            imageCanvas.texture = files.ElementAt(i).Value;
-			i++;
+		if(imageIndex<files.Count ){
+            previousFileName = files.ElementAt(imageIndex).Key; 
+            imageCanvas.texture = files.ElementAt(imageIndex).Value;
+			imageIndex++;
 		}else{
             saveResults();
             canvas.SetActive(false);
@@ -249,7 +249,7 @@ public class YesNoScreenshots : MonoBehaviour {
 						.ToDictionary(item => item.Key, item=> item.Value);
 		}
 		files = textures;
-		filenames = filen;
+		correctFileName = filen;
 		qText = instructions;
 		
 		initiateTv();
@@ -264,7 +264,7 @@ public class YesNoScreenshots : MonoBehaviour {
         }
 
         String string_date = String.Format("{0:dd-MM-yy HH.mm.ss}", DateTime.Now);
-        String scene_name = expResultPath+"Exp" + expName + "_Results@" + string_date + ".txt";
+        String resultFile = expResultPath+"Exp" + expName + "_Results@" + string_date + ".txt";
 
         // Lists every image passed to setUp in shown order, including any left unanswered when
         // TriggerEnd saved early.
@@ -273,6 +273,6 @@ public class YesNoScreenshots : MonoBehaviour {
         String correctfiles = string.Join(",", correct.ToArray());
         String incorrectfiles = string.Join(",", incorrect.ToArray());
 
-        System.IO.File.AppendAllText(scene_name, "Screenshot_names:" + allScreenShorts + ";\nCorrect_objects:" + correctfiles + "\n;Incorrect_objects:" + incorrectfiles + "\n;");
+        System.IO.File.AppendAllText(resultFile, "Screenshot_names:" + allScreenShorts + ";\nCorrect_objects:" + correctfiles + "\n;Incorrect_objects:" + incorrectfiles + "\n;");
     }
 }
