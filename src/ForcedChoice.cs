@@ -307,14 +307,14 @@ public class ForcedChoice : MonoBehaviour {
 		// The name is precise to the second, and the text is appended, so two saves within one
 		// second share a file.
 		String string_date = String.Format("{0:dd-MM-yy HH.mm.ss}", DateTime.Now);
-        String scene_name = expResultPath+"Exp"+expName+"_Results@"+string_date+".txt";
+        String resultFile = expResultPath+"Exp"+expName+"_Results@"+string_date+".txt";
 
         String allScreenShorts = string.Join(",", allScreenshots.ToArray());
 
         String correctfiles = string.Join(",", correct.ToArray());
         String incorrectfiles = string.Join(",", incorrect.ToArray());
 
-        System.IO.File.AppendAllText(scene_name, "All_objects:" + allScreenShorts + "\r\n;Correct_objects:" + correctfiles + "\r\n;False_objects:" + incorrectfiles + "\r\n;");
+        System.IO.File.AppendAllText(resultFile, "All_objects:" + allScreenShorts + "\r\n;Correct_objects:" + correctfiles + "\r\n;False_objects:" + incorrectfiles + "\r\n;");
     }
 	
 	
