@@ -76,7 +76,7 @@ public class ButtonScript : MonoBehaviour {
 	void Selected()
 	{
 		GameObject uIManager = GameObject.FindGameObjectWithTag("ObjMenu");
-		GameObject Object = contr.selected;
+		GameObject selectedObj = contr.selected;
 		//Change the texture when button is selected
 		if(this.gameObject.GetComponent<GUITexture>().texture == normalTexture)
 		{
@@ -96,7 +96,7 @@ public class ButtonScript : MonoBehaviour {
 				}
 				else 
 				{
-					results.claims.Remove(Object);
+					results.claims.Remove(selectedObj);
 					results.claims.Add (contr.selected, results.swap);
 				}
 				
@@ -111,7 +111,7 @@ public class ButtonScript : MonoBehaviour {
 				}
 				else 
 				{
-					results.claims.Remove(Object);
+					results.claims.Remove(selectedObj);
 					results.claims.Add (contr.selected, results.delete);
 				}
 				Debug.Log( "Button " + ID + " is in action" );
@@ -125,7 +125,7 @@ public class ButtonScript : MonoBehaviour {
 				}
 				else 
 				{
-					results.claims.Remove(Object);
+					results.claims.Remove(selectedObj);
 					results.claims.Add (contr.selected, results.move);
 				}
 				Debug.Log( "Button " + ID + " is in action" );
@@ -138,7 +138,7 @@ public class ButtonScript : MonoBehaviour {
 				}
 				else 
 				{
-					results.claims.Remove(Object);
+					results.claims.Remove(selectedObj);
 					results.claims.Add (contr.selected, results.color);
 				}
 				Debug.Log( "Button " + ID + " is in action" );
