@@ -41,12 +41,10 @@ public class FieldOfView : MonoBehaviour {
 				// catch logs it and moves on.
 				try { 
 					if (target.GetComponent<Renderer> ().isVisible) {
-							string tag = target.tag;
-							if (tag == "addedObject") {
+							if (target.tag == "addedObject") {
 								// Several colliders on one object share a transform, so this check
 								// keeps the object listed once.
-								bool con1 = visibleTargets.Contains (target);
-								if (!con1) {
+								if (!visibleTargets.Contains (target)) {
 									visibleTargets.Add (target);
 								}   
 						}
