@@ -137,8 +137,7 @@ public class UI : VRGUI
 			switch(inputCtlr.EndType2)
 			{
 			case FM_InputController.EndType.normal:
-				string el = levelEndTextPart1 + levelEndTextPart2;
-				GUI.Label(new Rect(Screen.width / 2 - 240, Screen.height / 2 - 100, 680, 200), el);
+				GUI.Label(new Rect(Screen.width / 2 - 240, Screen.height / 2 - 100, 680, 200), levelEndTextPart1 + levelEndTextPart2);
 				break;
 			case FM_InputController.EndType.time:
 				GUI.Label(new Rect(Screen.width / 2 - 240, Screen.height / 2 - 100, 680, 200), levelEndText3);
