@@ -44,10 +44,10 @@ public class playercontroller : MonoBehaviour {
         float verticalSpeed = Input.GetAxisRaw("Vertical");
 
 		Vector3 dirLeftRight = transform.right * horizontalSpeed;
-		Vector3 dirFronBack = transform.forward * verticalSpeed;
+		Vector3 dirFrontBack = transform.forward * verticalSpeed;
 		
 		//Normalize -> vector combination of forward/back & left/right will have the same magnitude as any individual component
-		Vector3 motion = (dirFronBack + dirLeftRight).normalized * movementSpeed;
+		Vector3 motion = (dirFrontBack + dirLeftRight).normalized * movementSpeed;
 		
 		// Gravity adds to verticalVelocity every frame, from zero again while grounded, and a jump
 		// replaces it only while grounded.
@@ -72,8 +72,8 @@ public class playercontroller : MonoBehaviour {
 			screenshotCount ++;
 		}
 		
-		Vector3 rT = motion + new Vector3(0, verticalVelocity, 0);
-		characterController.Move(rT *Time.deltaTime);
+		Vector3 velocity = motion + new Vector3(0, verticalVelocity, 0);
+		characterController.Move(velocity *Time.deltaTime);
 	}
 	
 	/// <summary>
