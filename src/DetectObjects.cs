@@ -23,12 +23,12 @@ public class DetectObjects : MonoBehaviour {
 		// Only the first collider hit counts, so objects behind it are never recorded.
 		if (Physics.Linecast(point1, point2, out hit))
 		{
-			Unit currentLoadedUnit = hit.collider.GetComponent<Unit>();
-			if (currentLoadedUnit != null){
-				if (currentLoadedUnit.groundObject || currentLoadedUnit.smallObject ){
+			Unit hitUnit = hit.collider.GetComponent<Unit>();
+			if (hitUnit != null){
+				if (hitUnit.groundObject || hitUnit.smallObject ){
 					// Units sharing a name are recorded once.
-					if (!objectsThatUserSaw.Contains(currentLoadedUnit.name)){
-						objectsThatUserSaw.Add(currentLoadedUnit.name); 
+					if (!objectsThatUserSaw.Contains(hitUnit.name)){
+						objectsThatUserSaw.Add(hitUnit.name); 
 					}
 				}
 			
