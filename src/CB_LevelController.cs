@@ -163,7 +163,7 @@ public class CB_LevelController : MonoBehaviour
 
     private string GetLoadableEnvFileName()
     {
-        string currentEnvName = (string)CurrentEnvName();
+        string currentEnvName = CurrentEnvName();
         if (dictEnvType[currentEnvName] == EnvType.Text)
         {
             return TextLevelName;
