@@ -263,8 +263,7 @@ public class CB_LevelController : MonoBehaviour
             objChanges.ResetVarsToDefault();
             UI.ResetVarsToDefault();
 
-            string newEnv = envsReOrdered[currentEnv];
-            LoadLevel(newEnv);
+            LoadLevel(envsReOrdered[currentEnv]);
         }
     }
     #endregion PRIVATE FUNCTIONS
@@ -539,9 +538,7 @@ public class CB_LevelController : MonoBehaviour
                     Debug.Log(el);
                 }
 
-                string txtString = string.Join("\n", txtStringArr);
-
-                textMesh.text = txtString;
+                textMesh.text = string.Join("\n", txtStringArr);
             }
         }
     }
