@@ -278,39 +278,39 @@ public class CB_LevelController : MonoBehaviour
     public void ConvertStringToOrderOfElements(string order)
     {
         // The first character is dropped, so the string must begin with the outer '{'.
-        string order2 = order.Substring(1, order.Length - 1);
+        string orderBody = order.Substring(1, order.Length - 1);
         int tier = 1;
         int strBeginIndex = 0;
 
-        List<string> envs = new List<string>();
+        List<string> environments = new List<string>();
         List<string> groups = new List<string>();
 
-        Debug.Log(order2);
+        Debug.Log(orderBody);
 
-        for (int i = 0; i < order2.Length; i++)
+        for (int i = 0; i < orderBody.Length; i++)
         {
-            if (order2[i].Equals('{'))
+            if (orderBody[i].Equals('{'))
             {
-                AddOrderOfEnvElem(order2.Substring(strBeginIndex, i - strBeginIndex), tier, ref envs, ref groups);
+                AddOrderOfEnvElem(orderBody.Substring(strBeginIndex, i - strBeginIndex), tier, ref environments, ref groups);
                 strBeginIndex = i + 1;
                 tier++;
             }
-            else if (order2[i].Equals('|'))
+            else if (orderBody[i].Equals('|'))
             {
                 // A '|' right after a closing brace has no element text before it.
-                if (!order2[i - 1].Equals('}'))
+                if (!orderBody[i - 1].Equals('}'))
                 {
-                    AddOrderOfEnvElem(order2.Substring(strBeginIndex, i - strBeginIndex), tier, ref envs, ref groups);
+                    AddOrderOfEnvElem(orderBody.Substring(strBeginIndex, i - strBeginIndex), tier, ref environments, ref groups);
                 }
                 strBeginIndex = i + 1;
             }
-            else if (order2[i].Equals('}'))
+            else if (orderBody[i].Equals('}'))
             {
                 // A '}' right after another brace has no element text before it, so it only closes
                 // the tier.
-                if (!order2[i - 1].Equals('}') && !order2[i - 1].Equals('{'))
+                if (!orderBody[i - 1].Equals('}') && !orderBody[i - 1].Equals('{'))
                 {
-                    AddOrderOfEnvElem(order2.Substring(strBeginIndex, i - strBeginIndex), tier, ref envs, ref groups);
+                    AddOrderOfEnvElem(orderBody.Substring(strBeginIndex, i - strBeginIndex), tier, ref environments, ref groups);
                     tier--;
                 }
                 else
