@@ -127,14 +127,14 @@ public class CB_ObjectChanges : MonoBehaviour
 		}
 		
 		// color objects
-		GameObject[] bObjects = GameObject.FindGameObjectsWithTag (colorTAG);
-		foreach (GameObject obj in bObjects) 
+		GameObject[] colorObjects = GameObject.FindGameObjectsWithTag (colorTAG);
+		foreach (GameObject obj in colorObjects) 
 		{
 			dictObjectMaterial.Add (obj, GetObjectShaderList (obj));
 		}
 		
 		changingObjects.AddRange (houseObjects);
-		changingObjects.AddRange (bObjects);
+		changingObjects.AddRange (colorObjects);
 		changingObjects.AddRange (posObjects);
 		
 		changingObjectsSize = changingObjects.Count;
