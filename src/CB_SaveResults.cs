@@ -77,7 +77,7 @@ public class CB_SaveResults : MonoBehaviour
 
 		Debug.Log ("Results saved!!! Time elapsed: " + (Time.time - inputCtrl.TimeSinceLevelLoaded - inputCtrl.PauseDuration) + " name " + selectedObj);
 		
-		string results = string.Format ("{0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}, {9}\r\n",
+		string resultLine = string.Format ("{0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}, {9}\r\n",
 		                                "NA",
 		                                startTime,
 		                                levelCtrl.CurrentEnvFileName (),
@@ -90,12 +90,12 @@ public class CB_SaveResults : MonoBehaviour
 		                                Time.time - inputCtrl.TimeSinceLevelLoaded - inputCtrl.PauseDuration);
 		int levelIndex = levelCtrl.CurrentLevelFixedPosition ();
 		Debug.Log ("Results index: " + levelIndex);
-		this.results [levelIndex] = results;
+		results [levelIndex] = resultLine;
 		
 		// in case of crash race. Append partial results to temporal file.
 		if (resultsTempFilePath != null)
 		{
-			File.AppendAllText (resultsTempFilePath, results);
+			File.AppendAllText (resultsTempFilePath, resultLine);
 		}
 	}
 	
@@ -151,18 +151,18 @@ public class CB_SaveResults : MonoBehaviour
 		bool[] selList = objChanges.IsRightObjects;
 		
 		int right = 0;
-		int wrong = 0;
+		int total = 0;
 		foreach (bool val in selList)
 		{
 			if (val)
 				right++;			
-			wrong++;
+			total++;
 		}
 		
 		objChanges.ScoreRightAnswers += right;
-		objChanges.ScoreTotalAnswer += wrong;
+		objChanges.ScoreTotalAnswer += total;
 
-		return ((float) right / (float) wrong * 100).ToString ("F2") + "%";
+		return ((float) right / (float) total * 100).ToString ("F2") + "%";
 	}
 	
 	
