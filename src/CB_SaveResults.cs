@@ -130,7 +130,6 @@ public class CB_SaveResults : MonoBehaviour
 
 	private string BoolsToNumbers (bool[] list)
 	{
-		string str = string.Empty;
 		string[] numbers = new string[list.Length];
 		int i = 0;
 		foreach (bool val in list)
@@ -141,8 +140,7 @@ public class CB_SaveResults : MonoBehaviour
 				numbers [i] = "0";
 			i ++;
 		}	
-		str = String.Join (",", numbers);
-		return str;
+		return String.Join (",", numbers);
 	}
 	
 	// gets the final score of this experiment.
