@@ -74,22 +74,22 @@ public class CB_Utility : MonoBehaviour
 		string[] lineInfo = Regex.Split(line, ";(?=\\w+:)");
 		foreach(string loadableInfo in lineInfo)
 		{
-			string[] type = loadableInfo.Split(new char[] { ':' }, 2);
+			string[] keyValue = loadableInfo.Split(new char[] { ':' }, 2);
 			
-			switch(type[0])
+			switch(keyValue[0])
 			{
-			case "Exp_name": textExpName = type[1]; break;
+			case "Exp_name": textExpName = keyValue[1]; break;
 			case "Time_limit": 
-				timeLimit = GetIntFromString(type[1]);
+				timeLimit = GetIntFromString(keyValue[1]);
 				break;
-			case "Tag": textTag = type[1]; break;
+			case "Tag": textTag = keyValue[1]; break;
 			case "Envs": 
-				Debug.LogError(type[1]);
-				lvlCtrl.InitLevels(type[1]);
+				Debug.LogError(keyValue[1]);
+				lvlCtrl.InitLevels(keyValue[1]);
 				envsCount = lvlCtrl.EnvsOrdered.Count;
 				break;
 			case "Type": break;
-			default : Debug.LogWarning("No such level info matched. " + type[0]);  break;
+			default : Debug.LogWarning("No such level info matched. " + keyValue[0]);  break;
 			}
 		}
 	}
