@@ -60,7 +60,7 @@ public class UIEnvironment : MonoBehaviour {
     private UIOrderOfEnvironments uiOrderOfEnvs;
 
     //id-fields
-    private string name, envTag, desc;
+    private string envFileName, envTag, desc;
     private int rooms, objects;
     private string lastModified;
 
@@ -256,7 +256,7 @@ public class UIEnvironment : MonoBehaviour {
                     t.text = envTag;
                     break;
                 case "TextName":
-                    t.text = name.Split('.')[0];
+                    t.text = envFileName.Split('.')[0];
 
                     break;
 
@@ -297,7 +297,7 @@ public class UIEnvironment : MonoBehaviour {
         {
             tempButton.onClick.AddListener(() => SelectButtonAndLoadInfo(tempButton, fileInfo.Name));
 
-            dictEnvButtons.Add(name.ToLower(), tempButton);
+            dictEnvButtons.Add(envFileName.ToLower(), tempButton);
 
             if (isFirstButton)
             {
@@ -315,7 +315,7 @@ public class UIEnvironment : MonoBehaviour {
     {
 
         //Get info from file
-        name = fileInfo.Name;
+        envFileName = fileInfo.Name;
 
         try
         {
@@ -338,8 +338,8 @@ public class UIEnvironment : MonoBehaviour {
                 sr.Close();
 
 
-                dictEnvObjectsCount.Add(name, objects);
-                dictEnvRoomsCount.Add(name, rooms);
+                dictEnvObjectsCount.Add(envFileName, objects);
+                dictEnvRoomsCount.Add(envFileName, rooms);
             }
 
 
