@@ -810,11 +810,11 @@ public class UIEnvironment : MonoBehaviour {
 
     private void SaveEnvironmentInfo()
     {
-        bool errorLocating = IsNameOrTagEmpty(inputName.text, inputTag.text);
+        bool emptyNameOrTag = IsNameOrTagEmpty(inputName.text, inputTag.text);
 
         bool nameAlreadyInUse = IsNameInUse(inputName.text);
 
-        if (!nameAlreadyInUse && !errorLocating)
+        if (!nameAlreadyInUse && !emptyNameOrTag)
         {
             ChangeEnvButtonInfo();
 
@@ -826,7 +826,7 @@ public class UIEnvironment : MonoBehaviour {
         }
         else
         {
-            if(errorLocating)
+            if(emptyNameOrTag)
             {
                 popUp.ConfirmPopUp("WARNING!", "Please fill Name and Tag fields.");
             }
