@@ -928,15 +928,15 @@ public class UIEnvironment : MonoBehaviour {
 
     private void OverwriteEnvironmentFile(bool deleteOld)
     {
-        string d = inputDesc.text;
-        d = string.Join("<br/>", d.Split('\n'));
+        string description = inputDesc.text;
+        description = string.Join("<br/>", description.Split('\n'));
 
         string[] lines = File.ReadAllLines(pathLoadableLevels + loadableFileName);
 
         string date = string.Format("{0:MM-dd-yy_HH.mm.ss}", System.DateTime.Now);
 
-        string y = string.Format("LevelName:{0};LevelBase:{1};Tag:{2};Desc:{3};Modified:{4}", inputName.text, levelBase, inputTag.text, d, date);
-        lines[0] = y;
+        string levelInfo = string.Format("LevelName:{0};LevelBase:{1};Tag:{2};Desc:{3};Modified:{4}", inputName.text, levelBase, inputTag.text, description, date);
+        lines[0] = levelInfo;
         if(deleteOld)
         {
             File.Delete(pathLoadableLevels + loadableFileName);
@@ -960,10 +960,10 @@ public class UIEnvironment : MonoBehaviour {
 
         string date = string.Format("{0:MM-dd-yy_HH.mm.ss}", System.DateTime.Now);
 
-        string y = string.Format("LevelName:{0};LevelBase:{1};Tag:{2};Desc:{3};Modified:{4}", name, levelBase, tag, d, date);
+        string levelInfo = string.Format("LevelName:{0};LevelBase:{1};Tag:{2};Desc:{3};Modified:{4}", name, levelBase, tag, d, date);
 
-        Debug.LogWarning(y);
-        string[] firstLine = { y };
+        Debug.LogWarning(levelInfo);
+        string[] firstLine = { levelInfo };
 
         File.WriteAllLines(pathLoadableLevels + name + ".lvl", firstLine);
 
