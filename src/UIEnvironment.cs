@@ -955,12 +955,11 @@ public class UIEnvironment : MonoBehaviour {
     private void CreateNewEnvironmentFile(string name, string tag, string desc, string levelBase)
     {
 
-        string d = desc;
-        d = string.Join("<br/>", d.Split('\n'));
+        desc = string.Join("<br/>", desc.Split('\n'));
 
         string date = string.Format("{0:MM-dd-yy_HH.mm.ss}", System.DateTime.Now);
 
-        string levelInfo = string.Format("LevelName:{0};LevelBase:{1};Tag:{2};Desc:{3};Modified:{4}", name, levelBase, tag, d, date);
+        string levelInfo = string.Format("LevelName:{0};LevelBase:{1};Tag:{2};Desc:{3};Modified:{4}", name, levelBase, tag, desc, date);
 
         Debug.LogWarning(levelInfo);
         string[] firstLine = { levelInfo };
