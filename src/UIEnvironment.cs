@@ -681,8 +681,7 @@ public class UIEnvironment : MonoBehaviour {
 
         if (File.Exists(imageFileName))
         {
-            string imgFileName = "file://" + imageFileName;
-            WWW imageLoader = new WWW(imgFileName);
+            WWW imageLoader = new WWW("file://" + imageFileName);
             Texture2D tempTexture = new Texture2D(512, 512, TextureFormat.DXT5, false);
             imageLoader.LoadImageIntoTexture(tempTexture);
 
