@@ -1045,8 +1045,8 @@ public class UIEnvironment : MonoBehaviour {
 
         List<string> txtInfoList = new List<string>();
 
-        List<string> strArr = new List<string>();
-        List<Button> btnsArr = new List<Button>();
+        List<string> sortedList = new List<string>();
+        List<Button> buttonsList = new List<Button>();
 
 
         Button[] buttons = parentRef.GetComponentsInChildren<Button>();
@@ -1059,9 +1059,9 @@ public class UIEnvironment : MonoBehaviour {
             {
                 if (t.name == textType)
                 {
-                    strArr.Add(t.text);
+                    sortedList.Add(t.text);
 
-                    btnsArr.Add(button);
+                    buttonsList.Add(button);
 
                     txtInfoList.Add(t.text);
                 }
@@ -1092,8 +1092,8 @@ public class UIEnvironment : MonoBehaviour {
             {
                 numbersList.Sort();
 
-                strArr.Clear();
-                strArr.AddRange(numbersList.ConvertAll<string>(delegate (int value) { return value.ToString(); }));
+                sortedList.Clear();
+                sortedList.AddRange(numbersList.ConvertAll<string>(delegate (int value) { return value.ToString(); }));
 
                 wasSortedByNumbers = true;
 
@@ -1106,25 +1106,25 @@ public class UIEnvironment : MonoBehaviour {
 
         if (!wasSortedByNumbers)
         {
-            strArr.Sort();
+            sortedList.Sort();
         }
 
         if (!isAscending)
         {
-            strArr.Reverse();
+            sortedList.Reverse();
         }
 
 
-        foreach (string s in strArr)
+        foreach (string s in sortedList)
         {
 
             string sTemp = s;
             int index = txtInfoList.FindIndex(value => value == sTemp);
 
 
-            btnsArr[index].transform.SetParent(parentRef.transform, false);
+            buttonsList[index].transform.SetParent(parentRef.transform, false);
             txtInfoList.RemoveAt(index);
-            btnsArr.RemoveAt(index);
+            buttonsList.RemoveAt(index);
         }
     }
 
