@@ -17,8 +17,8 @@ public class UIExperiment : MonoBehaviour
     private Button pButtonLoadExperiment;
     private UIMainMenu pUIMainMenu;
     private UIOrderOfEnvironments uiOrderOfEnvironments;
-    private string name;
-    private string tag;
+    private string expName;
+    private string expTag;
     private string lastModified;
     private string pathLoadableExps = "Experiments/";
     private string loadableFileName = String.Empty;
@@ -219,10 +219,10 @@ public class UIExperiment : MonoBehaviour
             switch (splitByColon[0])
             {
                 case "Exp_name":
-                    name = splitByColon[1];
+                    expName = splitByColon[1];
                     break;
                 case "Tag":
-                    tag = splitByColon[1];
+                    expTag = splitByColon[1];
                     break;
                 case "Modified":
                     lastModified = splitByColon[1];
@@ -259,10 +259,10 @@ public class UIExperiment : MonoBehaviour
             switch (textField.name)
             {
                 case "TextTag":
-                    textField.text = tag;
+                    textField.text = expTag;
                     break;
                 case "TextName":
-                    textField.text = name.Split('.')[0];
+                    textField.text = expName.Split('.')[0];
                     break;
                 case "TextLastModified":
                     textField.text = lastModified;
