@@ -287,9 +287,9 @@ public class UIExperiment : MonoBehaviour
 
     private void GetExperimentInfoFromLine(string line)
     {
-        string[] splitByqSemiColon = Regex.Split(line, ";(?=\\w+:)");
+        string[] splitBySemiColon = Regex.Split(line, ";(?=\\w+:)");
         inputTimeLimit.text = string.Empty;
-        foreach (string element in splitByqSemiColon)
+        foreach (string element in splitBySemiColon)
         {
             string[] splitByColon = element.Split(new char[] { ':' }, 2);
             switch (splitByColon[0])
