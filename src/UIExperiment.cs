@@ -788,7 +788,7 @@ public class UIExperiment : MonoBehaviour
 
     private void SortList(string textType, bool isAscending)
     {
-        List<string> soredList = new List<string>();
+        List<string> sortedList = new List<string>();
         List<string> sortingList = new List<string>();
         List<Button> buttons = new List<Button>();
 
@@ -805,18 +805,18 @@ public class UIExperiment : MonoBehaviour
                 {
                     sortingList.Add(textField.text);
                     buttons.Add(button);
-                    soredList.Add(textField.text);
+                    sortedList.Add(textField.text);
 
                 }
             }
         }
 
-        soredList.Sort();
+        sortedList.Sort();
 
         if (!isAscending)
-            soredList.Reverse();
+            sortedList.Reverse();
 
-        foreach (string element in soredList)
+        foreach (string element in sortedList)
         {
             string elem = element;
             int index = sortingList.FindIndex(value => value == elem);
