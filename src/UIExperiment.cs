@@ -521,22 +521,22 @@ public class UIExperiment : MonoBehaviour
                     buttonName = button;
                     buttonName.onClick.AddListener(() =>
                     {
-                        SortLoadableEnvList(SortButton.Name, buttonName);
+                        SortLoadableExpList(SortButton.Name, buttonName);
                     });
                     break;
                 case "ButtonTag":
                     buttonTag = button;
                     buttonTag.onClick.AddListener(() =>
                     {
-                        SortLoadableEnvList(SortButton.Tag, buttonTag);
+                        SortLoadableExpList(SortButton.Tag, buttonTag);
                     });
-                    SortLoadableEnvList(SortButton.Tag, buttonTag);
+                    SortLoadableExpList(SortButton.Tag, buttonTag);
                     break;
                 case "ButtonLastModified":
                     buttonLastModified = button;
                     buttonLastModified.onClick.AddListener(() =>
                     {
-                        SortLoadableEnvList(SortButton.LastModified, buttonLastModified);
+                        SortLoadableExpList(SortButton.LastModified, buttonLastModified);
                     });
                     break;
 
@@ -746,7 +746,7 @@ public class UIExperiment : MonoBehaviour
         }
     }
 
-    private void SortLoadableEnvList(SortButton sortBy, Button btn)
+    private void SortLoadableExpList(SortButton sortBy, Button btn)
     {
         if (buttonPrevSort != null)
             buttonPrevSort.GetComponentInChildren<Text>().fontStyle = FontStyle.Normal;
