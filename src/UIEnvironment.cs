@@ -796,14 +796,14 @@ public class UIEnvironment : MonoBehaviour {
         inputDesc.interactable = active;
     }
 
-    private void ToggleListButtons(bool b)
+    private void ToggleListButtons(bool active)
     {
         Button[] buttons = parentLoadableLevels.GetComponentsInChildren<Button>();
 
 
         foreach (Button button in buttons)
         {
-            button.interactable = b;
+            button.interactable = active;
         }
     }
 

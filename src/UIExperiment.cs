@@ -546,7 +546,7 @@ public class UIExperiment : MonoBehaviour
         }
     }
 
-    private void SelectButtonAndLoadInfo(Button btn, string name, bool b)
+    private void SelectButtonAndLoadInfo(Button btn, string name, bool isInfoForButton)
     {
 
         if (buttonPrevSelected != null)
@@ -555,7 +555,7 @@ public class UIExperiment : MonoBehaviour
 
         uiOrderOfEnvironments.ColorSelectedButton(btn, colorEnabled);
 
-        LoadExpInfo(name, b);
+        LoadExpInfo(name, isInfoForButton);
     }
 
     public void ToggleInfoSaveCancel(bool active)
@@ -596,13 +596,13 @@ public class UIExperiment : MonoBehaviour
         uiOrderOfEnvironments.ToggleOrderOfEnvButtons(active);
     }
 
-    private void ToggleListButtons(bool b)
+    private void ToggleListButtons(bool active)
     {
         Button[] buttons = parentRefLoadableExps.GetComponentsInChildren<Button>();
 
         foreach (Button button in buttons)
         {
-            button.interactable = b;
+            button.interactable = active;
         }
     }
 
