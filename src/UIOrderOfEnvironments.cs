@@ -503,16 +503,16 @@ public class UIOrderOfEnvironments : MonoBehaviour
             case Type.Test:
                 selectedTestFromEnv = buttonTestFromEnv.GetComponentInChildren<Text>().text.Split('(')[0] + ".lvl";
                 string id = dictButtonRefToElem[buttonTestFromEnv];
-                string utl = inputTestTimeLimit.text;
-                if (utl.Equals(string.Empty))
+                string timeUntilSkip = inputTestTimeLimit.text;
+                if (timeUntilSkip.Equals(string.Empty))
                 {
-                    utl = "0";
+                    timeUntilSkip = "0";
                 }
-                info = selectedTestMethod.ToString() + "," + selectedTestFromEnv + "," + dictEnvID[id] + "," + utl + GetSelectedDistractors();
+                info = selectedTestMethod.ToString() + "," + selectedTestFromEnv + "," + dictEnvID[id] + "," + timeUntilSkip + GetSelectedDistractors();
                 dictElemInfo[name] = info;
                 dictIsEnvUsedForTest[id]++;
-                string s2 = dictTestRefToEnv[selectedElem];
-                dictIsEnvUsedForTest[s2]--;
+                string previousEnvId = dictTestRefToEnv[selectedElem];
+                dictIsEnvUsedForTest[previousEnvId]--;
                 dictTestRefToEnv[selectedElem] = id;
                 canvasAddTest.enabled = false;
                 break;
@@ -796,8 +796,8 @@ public class UIOrderOfEnvironments : MonoBehaviour
                         envName = (txt.Split('.')[0]) + "(";
                         if (objType == UIOrderOfEnvironments.Type.Test)
                         {
-                            string[] txt2 = txt.Split(',');
-                            envName += dictEnvID[dictTestRefToEnv[objName]] + "),"+ txt2[3] + "(s)";
+                            string[] args = txt.Split(',');
+                            envName += dictEnvID[dictTestRefToEnv[objName]] + "),"+ args[3] + "(s)";
                         }
                         else
                             envName += dictEnvID[objName] + ")";
@@ -1585,7 +1585,7 @@ public class UIOrderOfEnvironments : MonoBehaviour
         string[] info = elemInfo.Split(',');
         string method = info[0];
         string env = info[1].Split('.')[0] + "(" + info[2] + ")";
-        string inpt = info[3];
+        string timeUntilSkip = info[3];
         switch (method)
         {
             case "RecField":
@@ -1607,7 +1607,7 @@ public class UIOrderOfEnvironments : MonoBehaviour
                 break;
         }
         parent.SetActive(true);
-        inputTestTimeLimit.text = inpt;
+        inputTestTimeLimit.text = timeUntilSkip;
         Button[] buttons = parent.GetComponentsInChildren<Button>();
         foreach (Button b in buttons)
         {
