@@ -77,8 +77,7 @@ public class UIOrderOfEnvironments : MonoBehaviour
     private Button buttonTestFromEnv; 
     private Button buttonAdd, buttonEdit, buttonDuplicate, buttonDelete, //orderingBtns
                    buttonAddOrdered, buttonAddRandom, buttonAddTest,
-                   buttonName, buttonTag, buttonObjects, buttonRooms, buttonLastModified,
-                   tempBtn;
+                   buttonName, buttonTag, buttonObjects, buttonRooms, buttonLastModified;
     private InputField inputAddText;
 
     private TestMethod selectedTestMethod;
@@ -1210,8 +1209,7 @@ public class UIOrderOfEnvironments : MonoBehaviour
                 {
                     if (t.text.Equals(elemInfo.Split('.')[0]))
                     {
-                        tempBtn = b;
-                        SelectElemAndButton(elemInfo, tempBtn, true);
+                        SelectElemAndButton(elemInfo, b, true);
                     }
                     break;
                 }
