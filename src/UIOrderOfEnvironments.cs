@@ -1909,7 +1909,6 @@ public class UIOrderOfEnvironments : MonoBehaviour
     private string LookForSuitableEnv(string tempName, List<string> listEnvs)
     {
         string[] args = dictElemInfo[tempName].Split(',');
-        string id = args[1];
         int loadId = -1;
         int.TryParse(args[2], out loadId);
         if(listEnvs.Count == 0)
