@@ -60,7 +60,7 @@ public class UIEnvironment : MonoBehaviour {
     private UIOrderOfEnvironments uiOrderOfEnvs;
 
     //id-fields
-    private string name, envTag, desc;
+    private string envFileName, envTag, desc;
     private int rooms, objects;
     private string lastModified;
 
@@ -256,7 +256,7 @@ public class UIEnvironment : MonoBehaviour {
                     t.text = envTag;
                     break;
                 case "TextName":
-                    t.text = name.Split('.')[0];
+                    t.text = envFileName.Split('.')[0];
 
                     break;
 
@@ -297,7 +297,7 @@ public class UIEnvironment : MonoBehaviour {
         {
             tempButton.onClick.AddListener(() => SelectButtonAndLoadInfo(tempButton, fileInfo.Name));
 
-            dictEnvButtons.Add(name.ToLower(), tempButton);
+            dictEnvButtons.Add(envFileName.ToLower(), tempButton);
 
             if (isFirstButton)
             {
@@ -315,7 +315,7 @@ public class UIEnvironment : MonoBehaviour {
     {
 
         //Get info from file
-        name = fileInfo.Name;
+        envFileName = fileInfo.Name;
 
         try
         {
@@ -338,8 +338,8 @@ public class UIEnvironment : MonoBehaviour {
                 sr.Close();
 
 
-                dictEnvObjectsCount.Add(name, objects);
-                dictEnvRoomsCount.Add(name, rooms);
+                dictEnvObjectsCount.Add(envFileName, objects);
+                dictEnvRoomsCount.Add(envFileName, rooms);
             }
 
 
@@ -681,8 +681,7 @@ public class UIEnvironment : MonoBehaviour {
 
         if (File.Exists(imageFileName))
         {
-            string imgFileName = "file://" + imageFileName;
-            WWW imageLoader = new WWW(imgFileName);
+            WWW imageLoader = new WWW("file://" + imageFileName);
             Texture2D tempTexture = new Texture2D(512, 512, TextureFormat.DXT5, false);
             imageLoader.LoadImageIntoTexture(tempTexture);
 
@@ -797,24 +796,24 @@ public class UIEnvironment : MonoBehaviour {
         inputDesc.interactable = active;
     }
 
-    private void ToggleListButtons(bool b)
+    private void ToggleListButtons(bool active)
     {
         Button[] buttons = parentLoadableLevels.GetComponentsInChildren<Button>();
 
 
         foreach (Button button in buttons)
         {
-            button.interactable = b;
+            button.interactable = active;
         }
     }
 
     private void SaveEnvironmentInfo()
     {
-        bool errorLocating = IsNameOrTagEmpty(inputName.text, inputTag.text);
+        bool emptyNameOrTag = IsNameOrTagEmpty(inputName.text, inputTag.text);
 
         bool nameAlreadyInUse = IsNameInUse(inputName.text);
 
-        if (!nameAlreadyInUse && !errorLocating)
+        if (!nameAlreadyInUse && !emptyNameOrTag)
         {
             ChangeEnvButtonInfo();
 
@@ -826,7 +825,7 @@ public class UIEnvironment : MonoBehaviour {
         }
         else
         {
-            if(errorLocating)
+            if(emptyNameOrTag)
             {
                 popUp.ConfirmPopUp("WARNING!", "Please fill Name and Tag fields.");
             }
@@ -928,15 +927,15 @@ public class UIEnvironment : MonoBehaviour {
 
     private void OverwriteEnvironmentFile(bool deleteOld)
     {
-        string d = inputDesc.text;
-        d = string.Join("<br/>", d.Split('\n'));
+        string description = inputDesc.text;
+        description = string.Join("<br/>", description.Split('\n'));
 
         string[] lines = File.ReadAllLines(pathLoadableLevels + loadableFileName);
 
         string date = string.Format("{0:MM-dd-yy_HH.mm.ss}", System.DateTime.Now);
 
-        string y = string.Format("LevelName:{0};LevelBase:{1};Tag:{2};Desc:{3};Modified:{4}", inputName.text, levelBase, inputTag.text, d, date);
-        lines[0] = y;
+        string levelInfo = string.Format("LevelName:{0};LevelBase:{1};Tag:{2};Desc:{3};Modified:{4}", inputName.text, levelBase, inputTag.text, description, date);
+        lines[0] = levelInfo;
         if(deleteOld)
         {
             File.Delete(pathLoadableLevels + loadableFileName);
@@ -955,15 +954,14 @@ public class UIEnvironment : MonoBehaviour {
     private void CreateNewEnvironmentFile(string name, string tag, string desc, string levelBase)
     {
 
-        string d = desc;
-        d = string.Join("<br/>", d.Split('\n'));
+        desc = string.Join("<br/>", desc.Split('\n'));
 
         string date = string.Format("{0:MM-dd-yy_HH.mm.ss}", System.DateTime.Now);
 
-        string y = string.Format("LevelName:{0};LevelBase:{1};Tag:{2};Desc:{3};Modified:{4}", name, levelBase, tag, d, date);
+        string levelInfo = string.Format("LevelName:{0};LevelBase:{1};Tag:{2};Desc:{3};Modified:{4}", name, levelBase, tag, desc, date);
 
-        Debug.LogWarning(y);
-        string[] firstLine = { y };
+        Debug.LogWarning(levelInfo);
+        string[] firstLine = { levelInfo };
 
         File.WriteAllLines(pathLoadableLevels + name + ".lvl", firstLine);
 
@@ -1047,8 +1045,8 @@ public class UIEnvironment : MonoBehaviour {
 
         List<string> txtInfoList = new List<string>();
 
-        List<string> strArr = new List<string>();
-        List<Button> btnsArr = new List<Button>();
+        List<string> sortedList = new List<string>();
+        List<Button> buttonsList = new List<Button>();
 
 
         Button[] buttons = parentRef.GetComponentsInChildren<Button>();
@@ -1061,9 +1059,9 @@ public class UIEnvironment : MonoBehaviour {
             {
                 if (t.name == textType)
                 {
-                    strArr.Add(t.text);
+                    sortedList.Add(t.text);
 
-                    btnsArr.Add(button);
+                    buttonsList.Add(button);
 
                     txtInfoList.Add(t.text);
                 }
@@ -1094,8 +1092,8 @@ public class UIEnvironment : MonoBehaviour {
             {
                 numbersList.Sort();
 
-                strArr.Clear();
-                strArr.AddRange(numbersList.ConvertAll<string>(delegate (int value) { return value.ToString(); }));
+                sortedList.Clear();
+                sortedList.AddRange(numbersList.ConvertAll<string>(delegate (int value) { return value.ToString(); }));
 
                 wasSortedByNumbers = true;
 
@@ -1108,25 +1106,25 @@ public class UIEnvironment : MonoBehaviour {
 
         if (!wasSortedByNumbers)
         {
-            strArr.Sort();
+            sortedList.Sort();
         }
 
         if (!isAscending)
         {
-            strArr.Reverse();
+            sortedList.Reverse();
         }
 
 
-        foreach (string s in strArr)
+        foreach (string s in sortedList)
         {
 
             string sTemp = s;
             int index = txtInfoList.FindIndex(value => value == sTemp);
 
 
-            btnsArr[index].transform.SetParent(parentRef.transform, false);
+            buttonsList[index].transform.SetParent(parentRef.transform, false);
             txtInfoList.RemoveAt(index);
-            btnsArr.RemoveAt(index);
+            buttonsList.RemoveAt(index);
         }
     }
 

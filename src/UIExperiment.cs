@@ -17,8 +17,8 @@ public class UIExperiment : MonoBehaviour
     private Button pButtonLoadExperiment;
     private UIMainMenu pUIMainMenu;
     private UIOrderOfEnvironments uiOrderOfEnvironments;
-    private string name;
-    private string tag;
+    private string expName;
+    private string expTag;
     private string lastModified;
     private string pathLoadableExps = "Experiments/";
     private string loadableFileName = String.Empty;
@@ -219,10 +219,10 @@ public class UIExperiment : MonoBehaviour
             switch (splitByColon[0])
             {
                 case "Exp_name":
-                    name = splitByColon[1];
+                    expName = splitByColon[1];
                     break;
                 case "Tag":
-                    tag = splitByColon[1];
+                    expTag = splitByColon[1];
                     break;
                 case "Modified":
                     lastModified = splitByColon[1];
@@ -259,10 +259,10 @@ public class UIExperiment : MonoBehaviour
             switch (textField.name)
             {
                 case "TextTag":
-                    textField.text = tag;
+                    textField.text = expTag;
                     break;
                 case "TextName":
-                    textField.text = name.Split('.')[0];
+                    textField.text = expName.Split('.')[0];
                     break;
                 case "TextLastModified":
                     textField.text = lastModified;
@@ -287,9 +287,9 @@ public class UIExperiment : MonoBehaviour
 
     private void GetExperimentInfoFromLine(string line)
     {
-        string[] splitByqSemiColon = Regex.Split(line, ";(?=\\w+:)");
+        string[] splitBySemiColon = Regex.Split(line, ";(?=\\w+:)");
         inputTimeLimit.text = string.Empty;
-        foreach (string element in splitByqSemiColon)
+        foreach (string element in splitBySemiColon)
         {
             string[] splitByColon = element.Split(new char[] { ':' }, 2);
             switch (splitByColon[0])
@@ -521,22 +521,22 @@ public class UIExperiment : MonoBehaviour
                     buttonName = button;
                     buttonName.onClick.AddListener(() =>
                     {
-                        SortLoadableEnvList(SortButton.Name, buttonName);
+                        SortLoadableExpList(SortButton.Name, buttonName);
                     });
                     break;
                 case "ButtonTag":
                     buttonTag = button;
                     buttonTag.onClick.AddListener(() =>
                     {
-                        SortLoadableEnvList(SortButton.Tag, buttonTag);
+                        SortLoadableExpList(SortButton.Tag, buttonTag);
                     });
-                    SortLoadableEnvList(SortButton.Tag, buttonTag);
+                    SortLoadableExpList(SortButton.Tag, buttonTag);
                     break;
                 case "ButtonLastModified":
                     buttonLastModified = button;
                     buttonLastModified.onClick.AddListener(() =>
                     {
-                        SortLoadableEnvList(SortButton.LastModified, buttonLastModified);
+                        SortLoadableExpList(SortButton.LastModified, buttonLastModified);
                     });
                     break;
 
@@ -546,7 +546,7 @@ public class UIExperiment : MonoBehaviour
         }
     }
 
-    private void SelectButtonAndLoadInfo(Button btn, string name, bool b)
+    private void SelectButtonAndLoadInfo(Button btn, string name, bool isInfoForButton)
     {
 
         if (buttonPrevSelected != null)
@@ -555,7 +555,7 @@ public class UIExperiment : MonoBehaviour
 
         uiOrderOfEnvironments.ColorSelectedButton(btn, colorEnabled);
 
-        LoadExpInfo(name, b);
+        LoadExpInfo(name, isInfoForButton);
     }
 
     public void ToggleInfoSaveCancel(bool active)
@@ -596,13 +596,13 @@ public class UIExperiment : MonoBehaviour
         uiOrderOfEnvironments.ToggleOrderOfEnvButtons(active);
     }
 
-    private void ToggleListButtons(bool b)
+    private void ToggleListButtons(bool active)
     {
         Button[] buttons = parentRefLoadableExps.GetComponentsInChildren<Button>();
 
         foreach (Button button in buttons)
         {
-            button.interactable = b;
+            button.interactable = active;
         }
     }
 
@@ -746,7 +746,7 @@ public class UIExperiment : MonoBehaviour
         }
     }
 
-    private void SortLoadableEnvList(SortButton sortBy, Button btn)
+    private void SortLoadableExpList(SortButton sortBy, Button btn)
     {
         if (buttonPrevSort != null)
             buttonPrevSort.GetComponentInChildren<Text>().fontStyle = FontStyle.Normal;
@@ -788,7 +788,7 @@ public class UIExperiment : MonoBehaviour
 
     private void SortList(string textType, bool isAscending)
     {
-        List<string> soredList = new List<string>();
+        List<string> sortedList = new List<string>();
         List<string> sortingList = new List<string>();
         List<Button> buttons = new List<Button>();
 
@@ -805,18 +805,18 @@ public class UIExperiment : MonoBehaviour
                 {
                     sortingList.Add(textField.text);
                     buttons.Add(button);
-                    soredList.Add(textField.text);
+                    sortedList.Add(textField.text);
 
                 }
             }
         }
 
-        soredList.Sort();
+        sortedList.Sort();
 
         if (!isAscending)
-            soredList.Reverse();
+            sortedList.Reverse();
 
-        foreach (string element in soredList)
+        foreach (string element in sortedList)
         {
             string elem = element;
             int index = sortingList.FindIndex(value => value == elem);

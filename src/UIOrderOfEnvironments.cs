@@ -77,8 +77,7 @@ public class UIOrderOfEnvironments : MonoBehaviour
     private Button buttonTestFromEnv; 
     private Button buttonAdd, buttonEdit, buttonDuplicate, buttonDelete, //orderingBtns
                    buttonAddOrdered, buttonAddRandom, buttonAddTest,
-                   buttonName, buttonTag, buttonObjects, buttonRooms, buttonLastModified,
-                   tempBtn;
+                   buttonName, buttonTag, buttonObjects, buttonRooms, buttonLastModified;
     private InputField inputAddText;
 
     private TestMethod selectedTestMethod;
@@ -503,16 +502,16 @@ public class UIOrderOfEnvironments : MonoBehaviour
             case Type.Test:
                 selectedTestFromEnv = buttonTestFromEnv.GetComponentInChildren<Text>().text.Split('(')[0] + ".lvl";
                 string id = dictButtonRefToElem[buttonTestFromEnv];
-                string utl = inputTestTimeLimit.text;
-                if (utl.Equals(string.Empty))
+                string timeUntilSkip = inputTestTimeLimit.text;
+                if (timeUntilSkip.Equals(string.Empty))
                 {
-                    utl = "0";
+                    timeUntilSkip = "0";
                 }
-                info = selectedTestMethod.ToString() + "," + selectedTestFromEnv + "," + dictEnvID[id] + "," + utl + GetSelectedDistractors();
+                info = selectedTestMethod.ToString() + "," + selectedTestFromEnv + "," + dictEnvID[id] + "," + timeUntilSkip + GetSelectedDistractors();
                 dictElemInfo[name] = info;
                 dictIsEnvUsedForTest[id]++;
-                string s2 = dictTestRefToEnv[selectedElem];
-                dictIsEnvUsedForTest[s2]--;
+                string previousEnvId = dictTestRefToEnv[selectedElem];
+                dictIsEnvUsedForTest[previousEnvId]--;
                 dictTestRefToEnv[selectedElem] = id;
                 canvasAddTest.enabled = false;
                 break;
@@ -796,8 +795,8 @@ public class UIOrderOfEnvironments : MonoBehaviour
                         envName = (txt.Split('.')[0]) + "(";
                         if (objType == UIOrderOfEnvironments.Type.Test)
                         {
-                            string[] txt2 = txt.Split(',');
-                            envName += dictEnvID[dictTestRefToEnv[objName]] + "),"+ txt2[3] + "(s)";
+                            string[] args = txt.Split(',');
+                            envName += dictEnvID[dictTestRefToEnv[objName]] + "),"+ args[3] + "(s)";
                         }
                         else
                             envName += dictEnvID[objName] + ")";
@@ -1210,8 +1209,7 @@ public class UIOrderOfEnvironments : MonoBehaviour
                 {
                     if (t.text.Equals(elemInfo.Split('.')[0]))
                     {
-                        tempBtn = b;
-                        SelectElemAndButton(elemInfo, tempBtn, true);
+                        SelectElemAndButton(elemInfo, b, true);
                     }
                     break;
                 }
@@ -1585,7 +1583,7 @@ public class UIOrderOfEnvironments : MonoBehaviour
         string[] info = elemInfo.Split(',');
         string method = info[0];
         string env = info[1].Split('.')[0] + "(" + info[2] + ")";
-        string inpt = info[3];
+        string timeUntilSkip = info[3];
         switch (method)
         {
             case "RecField":
@@ -1607,7 +1605,7 @@ public class UIOrderOfEnvironments : MonoBehaviour
                 break;
         }
         parent.SetActive(true);
-        inputTestTimeLimit.text = inpt;
+        inputTestTimeLimit.text = timeUntilSkip;
         Button[] buttons = parent.GetComponentsInChildren<Button>();
         foreach (Button b in buttons)
         {
@@ -1911,7 +1909,6 @@ public class UIOrderOfEnvironments : MonoBehaviour
     private string LookForSuitableEnv(string tempName, List<string> listEnvs)
     {
         string[] args = dictElemInfo[tempName].Split(',');
-        string id = args[1];
         int loadId = -1;
         int.TryParse(args[2], out loadId);
         if(listEnvs.Count == 0)
