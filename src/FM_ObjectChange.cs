@@ -14,7 +14,6 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
-using Networking = UnityEngine.Application;
 
 /// <summary>
 /// The change dictionaries are created empty in IniVars, so every report method returns an empty
