@@ -406,10 +406,10 @@ public class FM_ObjectChange : MonoBehaviour
     void CheckObjectifSeen()
     {
 		int i = 0;
-	    foreach (bool obj in seenObjects)
+	    foreach (bool seen in seenObjects)
 	    {
 			
-		        if (!obj)
+		        if (!seen)
 		        {
 		            GameObject ob = obj_to_change[i];
 		            
@@ -702,27 +702,27 @@ public class FM_ObjectChange : MonoBehaviour
             if (RandomBool() && roomobjects.ContainsKey(room.name))
             {
                 List<int> enabled = enabledchanges();
-                float larry = roomobjects[room.name].Count;
-                float larrychanges =larry*0.5f;
+                float objectCount = roomobjects[room.name].Count;
+                float maxChanges =objectCount*0.5f;
                 // Random.Range here is the float overload and includes both ends. For 8 objects,
-                // larrychanges is 4, and a draw of 2.6 rounds to 3 changes.
-                for (double i = Math.Round(UnityEngine.Random.Range(1, larrychanges)); i > 0; i--)
+                // maxChanges is 4, and a draw of 2.6 rounds to 3 changes.
+                for (double i = Math.Round(UnityEngine.Random.Range(1, maxChanges)); i > 0; i--)
                 { 
                     List<GameObject> swaps = getSwaps(room.name);
-                    // The float Range includes larry, and the list shrinks as objects are changed,
+                    // The float Range includes objectCount, and the list shrinks as objects are changed,
                     // so this index can fall outside the list. The colour branch below catches
                     // that case and skips the change.
-                    int random = ((int) UnityEngine.Random.Range(0, larry));
+                    int random = ((int) UnityEngine.Random.Range(0, objectCount));
                     GameObject ob = getDeletable(room.name);
                     // Each enabled code is equally likely; with all four enabled, each has a 1 in
                     // 4 chance.
                     int nr = enabled[UnityEngine.Random.Range(0, enabled.Count)];
                     if (nr==move && ob!=null)
                     {
-                        GameObject toswap=groundswappable[room.name][UnityEngine.Random.Range(0,groundswappable[room.name].Count)];
-                        MoveObject(toswap);
-                        RemoveFromDicts(toswap);
-                        changesDone.Add(toswap,move);
+                        GameObject toMove=groundswappable[room.name][UnityEngine.Random.Range(0,groundswappable[room.name].Count)];
+                        MoveObject(toMove);
+                        RemoveFromDicts(toMove);
+                        changesDone.Add(toMove,move);
                         
                     }else if (nr==swap && swaps.Count==2)
                     {
@@ -748,7 +748,7 @@ public class FM_ObjectChange : MonoBehaviour
                         // candidate, so those draws become recolours.
                         try
                         {
-                            // Example: larry 5 with three objects already removed leaves two
+                            // Example: objectCount 5 with three objects already removed leaves two
                             // entries; an index of 3 throws, is logged and is skipped.
                             GameObject toChange = roomobjects[room.name][random];
                             ChangeColor(toChange, 0.1f, 0.1f, 0.1f);
