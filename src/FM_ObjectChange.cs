@@ -784,11 +784,9 @@ public class FM_ObjectChange : MonoBehaviour
         if (groundswappable.TryGetValue(roomname, out possible) && possible.Count > 0)
         {
         int rand= UnityEngine.Random.Range(0,possible.Count);
-        GameObject deleteble = possible[rand];
-        return deleteble;
+        return possible[rand];
         }
-        GameObject empty = null;
-        return empty;
+        return null;
     }
 
     /// <summary>
@@ -850,8 +848,6 @@ public class FM_ObjectChange : MonoBehaviour
     public static bool RandomBool()
     {
         double diceRoll = UnityEngine.Random.value;
-        double fiftyPercentChance = 0.5;
-        bool randomBool = (diceRoll <= fiftyPercentChance);
         return diceRoll >= 0.5;
     }
 
@@ -1113,9 +1109,7 @@ public class FM_ObjectChange : MonoBehaviour
     /// </summary>
     public int Countconnections(GameObject obj)
     {
-        int connections;
-        connections = obj.transform.childCount;
-        return connections;
+        return obj.transform.childCount;
     }
     
     /// <summary>
