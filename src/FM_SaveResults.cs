@@ -91,7 +91,7 @@ public class FM_SaveResults : MonoBehaviour {
 		Debug.Log ("Results saved!!! Time elapsed: " +
 			(Time.time - inputCtrl.TimeSinceLevelLoaded - inputCtrl.PauseDuration) + " name " + objName);
 		
-		string currenstStrToSave = string.Format(
+		string currentStrToSave = string.Format(
 			                           "{0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}, {9}\r\n",
 			                           "NA",
 			                           startTime,
@@ -109,11 +109,11 @@ public class FM_SaveResults : MonoBehaviour {
 		// SaveFinalResults writes them in that fixed order.
 		int index = levelCtrl.CurrentLevelFixedPosition();
 		Debug.Log ("Results index: " + index);
-		results [index] = currenstStrToSave;
+		results [index] = currentStrToSave;
 		// The row also goes straight to the temp log, so it is on disk before SaveFinalResults
 		// runs.
 		if (resultsTempFilePath != null)
-			File.AppendAllText  (resultsTempFilePath, currenstStrToSave);
+			File.AppendAllText  (resultsTempFilePath, currentStrToSave);
 	}
 
 	/// <summary>
@@ -124,8 +124,8 @@ public class FM_SaveResults : MonoBehaviour {
 		string strRes = string.Empty;
 		Debug.Log ("List length:" + list.Length);
 		if (list.Length != 0) {
-			foreach (int str in list) {
-				strRes += str + ", ";
+			foreach (int value in list) {
+				strRes += value + ", ";
 			}
 			strRes = strRes.Substring(0, strRes.Length - 2);
 		}
@@ -138,8 +138,8 @@ public class FM_SaveResults : MonoBehaviour {
 	/// </summary>
 	private string BoolsToString(bool[] list) {
 		string strRes = string.Empty;
-		foreach (bool str in list) {
-			strRes += str + ", ";
+		foreach (bool value in list) {
+			strRes += value + ", ";
 		}
 		if (strRes != string.Empty) {
 			strRes = strRes.Substring(0, strRes.Length - 2);
@@ -155,18 +155,16 @@ public class FM_SaveResults : MonoBehaviour {
 	/// an empty array gives an empty string.
 	/// </summary>
 	private string BoolsToNumbers(bool[] list) {
-		string strRes = string.Empty;
-		string[] ab = new string[list.Length];
+		string[] digits = new string[list.Length];
 		int i = 0;
-		foreach (bool str in list) {
-			if (str)
-				ab [i] = "1";
+		foreach (bool value in list) {
+			if (value)
+				digits [i] = "1";
 			else
-				ab [i] = "0";
+				digits [i] = "0";
 			i++;
 		}
-		strRes = String.Join (",", ab);
-		return strRes;
+		return String.Join (",", digits);
 	}
 
 
