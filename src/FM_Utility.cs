@@ -143,8 +143,8 @@ public class FM_Utility : MonoBehaviour {
 	public string GameObjectsToString(GameObject[] list) {
 		string strRes = string.Empty;
 		if (list.Length != 0) {
-			foreach (GameObject str in list) {
-				strRes += str.name + ", ";
+			foreach (GameObject obj in list) {
+				strRes += obj.name + ", ";
 			}
 			strRes = strRes.Substring(0, strRes.Length - 2);
 		}
@@ -160,8 +160,8 @@ public class FM_Utility : MonoBehaviour {
 	public string GameObjectsToString(List<GameObject> list) {
 		string strRes = string.Empty;
 		if (list.Count != 0) {
-			foreach (GameObject str in list) {
-				strRes += str.name + ", ";
+			foreach (GameObject obj in list) {
+				strRes += obj.name + ", ";
 			}
 			strRes = strRes.Substring(0, strRes.Length - 2);
 		}
