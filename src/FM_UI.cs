@@ -28,8 +28,8 @@ public class FM_UI : VRGUI {
 	private string levelEndTextPart1 = "Right answer(s): ";
 	private string levelEndTextPart2 = "\nPress LMB to continue.";
 	private string levelEndText2 = string.Empty;
-	private string levelEndText3 = "Time's up. \nChanging objects are colored red.\nPress LMB to continue.";
-	private string levelEndText4 = "Press LMB to skip this level! \nOr press 'N' to continue.";
+	private string levelEndTimeText = "Time's up. \nChanging objects are colored red.\nPress LMB to continue.";
+	private string levelEndSkipText = "Press LMB to skip this level! \nOr press 'N' to continue.";
 
 	public GUISkin skin;
 
@@ -110,17 +110,16 @@ public class FM_UI : VRGUI {
 		if (inputCtlr.IsReadyForNextLvl) {
 			switch (inputCtlr.EndType2) {
 				case FM_InputController.EndType.normal:
-					string reqText = levelEndTextPart1 + levelEndTextPart2;
 					GUI.Label (new Rect ( Screen.width / 2-240,
 						Screen.height / 2 - 100,
 						680,
-						200),reqText);
+						200),levelEndTextPart1 + levelEndTextPart2);
 					break;
 				case FM_InputController.EndType.time:
 					GUI.Label (new Rect ( Screen.width / 2-240,
 					                      Screen.height / 2 - 100,
 					                      680,
-					                      200),levelEndText3);
+					                      200),levelEndTimeText);
 					break;
 				// A skipped level uses a box rather than a bare label, so it gets the skin's box
 				// background.
@@ -128,7 +127,7 @@ public class FM_UI : VRGUI {
 					GUI.Box (new Rect ( Screen.width / 2-240,
 						Screen.height / 2 - 100,
 						680,
-						200),levelEndText4);
+						200),levelEndSkipText);
 					break;
 				case FM_InputController.EndType.intro:
 					GUI.Label (new Rect ( Screen.width / 2-330,
