@@ -296,13 +296,13 @@ public class FM_LevelController : MonoBehaviour
 		}
 	}
 
-	private string LookForSuitableEnv(string tempName, List<string> listEnvs)
+	private string LookForSuitableEnv(string testName, List<string> listEnvs)
 	{
-		string tempInfo = dictEnvInfo[tempName].Split(',')[1];
+		string testedEnvFile = dictEnvInfo[testName].Split(',')[1];
 		for (int i = listEnvs.Count - 1; i >= 0; i--)
 		{
 			string dataEnvName = listEnvs[i];
-			if (tempInfo.Equals(dictEnvInfo[dataEnvName]) && dictIsEnvUsedForTest[dataEnvName] == false)
+			if (testedEnvFile.Equals(dictEnvInfo[dataEnvName]) && dictIsEnvUsedForTest[dataEnvName] == false)
 				return dataEnvName;
 		}
 		return string.Empty;
@@ -366,8 +366,7 @@ public class FM_LevelController : MonoBehaviour
 				{
 					Debug.Log(s);
 				}
-				string joinedString = string.Join("\n", splits);
-				textMesh.text = joinedString;
+				textMesh.text = string.Join("\n", splits);
 			}
 		}
 	}
