@@ -248,7 +248,7 @@ public class CB_InputController : MonoBehaviour
         set { isCancelKeyPressed = value; }
     }
 
-    public EndType EndType2
+    public EndType LevelEndType
     {
         get { return endType; }
         set { endType = value; }

@@ -132,7 +132,7 @@ public class CB_UI : VRGUI
 			{
 				showConfirmDiag = false;
 				inputCtlr.IsConfirmKeyPressed = false;
-				inputCtlr.EndType2 = CB_InputController.EndType.normal;
+				inputCtlr.LevelEndType = CB_InputController.EndType.normal;
 				inputCtlr.IsReadyForNextLvl = true;		
 				objChanges.ShowCorrectObjects ();
 				inputCtlr.IsLevelEnd = true;

@@ -53,7 +53,7 @@ public class FM_InputController : MonoBehaviour
 
 	private float timeSinceLevelLoaded;
 
-	public EndType EndType2
+	public EndType LevelEndType
 	{
 		get { return endType; }
 		set { endType = value; }

@@ -69,7 +69,7 @@ public class FM_UI : VRGUI {
 		// The intro reuses the level-end path: setting end type intro with the ready and level-end
 		// flags makes OnVRGUI draw introText as it would a level-end message.
 		if (util.Intro) {
-			inputCtlr.EndType2 = FM_InputController.EndType.intro;
+			inputCtlr.LevelEndType = FM_InputController.EndType.intro;
 			inputCtlr.IsReadyForNextLvl = true;
 			inputCtlr.IsLevelEnd = true;
 		}
@@ -106,9 +106,9 @@ public class FM_UI : VRGUI {
 	public override void OnVRGUI() {
 		GUI.skin = skin;
 		// Level-end messages are drawn only while the input controller reports ready for the next
-		// level; EndType2 picks which message.
+		// level; LevelEndType picks which message.
 		if (inputCtlr.IsReadyForNextLvl) {
-			switch (inputCtlr.EndType2) {
+			switch (inputCtlr.LevelEndType) {
 				case FM_InputController.EndType.normal:
 					GUI.Label (new Rect ( Screen.width / 2-240,
 						Screen.height / 2 - 100,
@@ -197,7 +197,7 @@ public class FM_UI : VRGUI {
 				// OnVRGUI show the normal end message.
 				showConfirmDiag = false;
 				inputCtlr.IsConfirmKeyPressed = false;
-				inputCtlr.EndType2 = FM_InputController.EndType.normal;
+				inputCtlr.LevelEndType = FM_InputController.EndType.normal;
 				inputCtlr.IsReadyForNextLvl = true;
 				inputCtlr.IsLevelEnd = true;
 			} 

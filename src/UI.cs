@@ -91,7 +91,7 @@ public class UI : VRGUI
 	{
 		if(util.Intro)
 		{
-			inputCtlr.EndType2 = FM_InputController.EndType.intro;
+			inputCtlr.LevelEndType = FM_InputController.EndType.intro;
 			inputCtlr.IsReadyForNextLvl = true;
 			inputCtlr.IsLevelEnd = true;
 		}
@@ -134,7 +134,7 @@ public class UI : VRGUI
 
 		if(inputCtlr.IsReadyForNextLvl)
 		{
-			switch(inputCtlr.EndType2)
+			switch(inputCtlr.LevelEndType)
 			{
 			case FM_InputController.EndType.normal:
 				GUI.Label(new Rect(Screen.width / 2 - 240, Screen.height / 2 - 100, 680, 200), levelEndTextPart1 + levelEndTextPart2);
@@ -201,7 +201,7 @@ public class UI : VRGUI
 			{
 				showConfirmDiag = false;
 				inputCtlr.IsConfirmKeyPressed = false;
-				inputCtlr.EndType2 = FM_InputController.EndType.normal;
+				inputCtlr.LevelEndType = FM_InputController.EndType.normal;
 				inputCtlr.IsReadyForNextLvl = true;
 				inputCtlr.IsLevelEnd = true;
 			}
