@@ -43,7 +43,7 @@ public class CB_InputController : MonoBehaviour
     /// </summary>
     private float timePausedAt;
     private bool isPauseTimeAdded = true;
-    private float timeSinceLevelLoaded;
+    private float levelLoadTime;
 
     private CB_ObjectChanges objChanges;
     private CB_UI UI;
@@ -57,7 +57,7 @@ public class CB_InputController : MonoBehaviour
         UI = FindObjectOfType<CB_UI>();
         util = FindObjectOfType<CB_Utility>();
 
-        timeSinceLevelLoaded = Time.time;
+        levelLoadTime = Time.time;
     }
 
     /// <summary>
@@ -70,7 +70,7 @@ public class CB_InputController : MonoBehaviour
         pauseDuration = 0;
         endType = EndType.normal;
 
-        timeSinceLevelLoaded = Time.time;
+        levelLoadTime = Time.time;
     }
 
     void Update()
@@ -106,7 +106,7 @@ public class CB_InputController : MonoBehaviour
                     {
                         isPauseTimeAdded = false;
                         pauseBegin = Time.time;
-                        timePausedAt = Time.time - timeSinceLevelLoaded - pauseDuration;
+                        timePausedAt = Time.time - levelLoadTime - pauseDuration;
 
                         UI.DisplayCrosshair = true;
                         objChanges.IsChangingPaused = true;
@@ -160,7 +160,7 @@ public class CB_InputController : MonoBehaviour
             // seconds have passed since it started.
             float totalTime = util.TimeLimit + pauseDuration;
 
-            if (totalTime < (Time.time - timeSinceLevelLoaded))
+            if (totalTime < (Time.time - levelLoadTime))
             {
                 isReadyForNextLvl = true;
                 objChanges.IsChangingPaused = true;
@@ -293,9 +293,9 @@ public class CB_InputController : MonoBehaviour
     /// <summary>
     /// Set from Time.time in Start and ResetVarsToDefault; checkTime measures room time from it.
     /// </summary>
-    public float TimeSinceLevelLoaded
+    public float LevelLoadTime
     {
-        get { return timeSinceLevelLoaded; }
+        get { return levelLoadTime; }
     }
     #endregion
 }

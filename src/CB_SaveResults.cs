@@ -75,7 +75,7 @@ public class CB_SaveResults : MonoBehaviour
 		
 		string selectedObj = "no object selected";
 
-		Debug.Log ("Results saved!!! Time elapsed: " + (Time.time - inputCtrl.TimeSinceLevelLoaded - inputCtrl.PauseDuration) + " name " + selectedObj);
+		Debug.Log ("Results saved!!! Time elapsed: " + (Time.time - inputCtrl.LevelLoadTime - inputCtrl.PauseDuration) + " name " + selectedObj);
 		
 		string resultLine = string.Format ("{0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}, {9}\r\n",
 		                                "NA",
@@ -87,7 +87,7 @@ public class CB_SaveResults : MonoBehaviour
 		                                IntsToString (objChanges.ChangeCounts),
 		                                util.GameObjectsToString (objChanges.ChangingObjects),
 		                                util.GameObjectsToString (objChanges.SelectedObjects),
-		                                Time.time - inputCtrl.TimeSinceLevelLoaded - inputCtrl.PauseDuration);
+		                                Time.time - inputCtrl.LevelLoadTime - inputCtrl.PauseDuration);
 		int levelIndex = levelCtrl.CurrentLevelFixedPosition ();
 		Debug.Log ("Results index: " + levelIndex);
 		results [levelIndex] = resultLine;

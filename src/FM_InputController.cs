@@ -51,7 +51,7 @@ public class FM_InputController : MonoBehaviour
 
 	private bool menuopen;
 
-	private float timeSinceLevelLoaded;
+	private float levelLoadTime;
 
 	public EndType LevelEndType
 	{
@@ -97,9 +97,9 @@ public class FM_InputController : MonoBehaviour
 		set { isPauseTimeAdded = value; }
 	}
 
-	public float TimeSinceLevelLoaded
+	public float LevelLoadTime
 	{
-		get { return timeSinceLevelLoaded; }
+		get { return levelLoadTime; }
 	}
 	
 	// Use this for initialization
@@ -109,7 +109,7 @@ public class FM_InputController : MonoBehaviour
 		util = FindObjectOfType<FM_Utility>();
 		objchanges = FindObjectOfType<FM_ObjectChange>();
 		
-		timeSinceLevelLoaded = Time.time;
+		levelLoadTime = Time.time;
 	}
 
 	public void ResetVarsToDefault()
@@ -120,7 +120,7 @@ public class FM_InputController : MonoBehaviour
 		pauseDuration = 0;
 		endType = EndType.normal;
 
-		timeSinceLevelLoaded = Time.time;
+		levelLoadTime = Time.time;
 
 	}
 
@@ -162,7 +162,7 @@ public class FM_InputController : MonoBehaviour
 		{
 			float limit = util.TimeLimit + pauseDuration;
 
-			if(limit < Time.time - timeSinceLevelLoaded)
+			if(limit < Time.time - levelLoadTime)
 			{
 				isReadyForNextLvl = true;
 				endType = EndType.time;

@@ -89,7 +89,7 @@ public class FM_SaveResults : MonoBehaviour {
 		string objName = "no object selected";
 
 		Debug.Log ("Results saved!!! Time elapsed: " +
-			(Time.time - inputCtrl.TimeSinceLevelLoaded - inputCtrl.PauseDuration) + " name " + objName);
+			(Time.time - inputCtrl.LevelLoadTime - inputCtrl.PauseDuration) + " name " + objName);
 		
 		string currentStrToSave = string.Format(
 			                           "{0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}, {9}\r\n",
@@ -102,7 +102,7 @@ public class FM_SaveResults : MonoBehaviour {
 			                           objChanges.NotGuessed(),
 			                           objChanges.Done(),
 			                           objChanges.Chosen(),
-			                           Time.time - inputCtrl.TimeSinceLevelLoaded - inputCtrl.PauseDuration);
+			                           Time.time - inputCtrl.LevelLoadTime - inputCtrl.PauseDuration);
 		
 
 		// Rows are stored by the level's fixed position rather than by play order, so
