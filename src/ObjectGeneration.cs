@@ -80,8 +80,8 @@ public class ObjectGeneration : MonoBehaviour {
 		List<Innerconnection> list = new List<Innerconnection>();
 		List<Innerconnection> smallExits = new List<Innerconnection>();
 		foreach(Innerconnection exit in exits){
-			List<string> listExits = new List<string>(exit.tags);
-			if(listExits.Contains(tag) && exit.isAvailable){
+			List<string> exitTags = new List<string>(exit.tags);
+			if(exitTags.Contains(tag) && exit.isAvailable){
 				list.Add(exit);
 			}
 			if(exit.isSmall){
@@ -103,10 +103,10 @@ public class ObjectGeneration : MonoBehaviour {
 		Unit unit = null;
 
 		List<Unit> list = new List<Unit>();
-		foreach(Unit unitt in unitList){
-			List<string> listUnits = new List<string>(unitt.tags);
-			if(listUnits.Contains(tag) && unitt.amount > 0){
-				list.Add(unitt);
+		foreach(Unit candidate in unitList){
+			List<string> unitTags = new List<string>(candidate.tags);
+			if(unitTags.Contains(tag) && candidate.amount > 0){
+				list.Add(candidate);
 			}
 		}
 
