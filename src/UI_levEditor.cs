@@ -564,7 +564,7 @@ public class UI_levEditor : MonoBehaviour
 
     private void InitAddObjectButtons(VerticalLayoutGroup parent, GameObject obj)
     {
-        Button btn = Instantiate(addObjectButton) as Button;
+        Button btn = Instantiate(addObjectButton);
         Text text = btn.GetComponentInChildren<Text>();
         text.text = obj.name;
         btn.transform.SetParent(parent.transform, false);
