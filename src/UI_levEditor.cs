@@ -1051,7 +1051,7 @@ public class UI_levEditor : MonoBehaviour
                     else {
                         Debug.LogError(objCtrl.SelectedObj.name);
                         // AddedObjTag
-                        objCtrl.SelectedObj.tag = "addedObject";
+                        objCtrl.SelectedObj.tag = addedObjTAG;
                         gColorPickerCB.SetActive(false);
                         gPositionCB.SetActive(false);
                         gTestCB.SetActive(false);
