@@ -605,16 +605,16 @@ public class UI_levEditor : MonoBehaviour
                 pZ.text = objPos.z.ToString();
 
                 // CB Pos
-                Vector3 objPosItr = Vector3.zero;
+                Vector3 objPosCB = Vector3.zero;
                 if (objCtrl.DictObjPositionsCB.ContainsKey(obj.name)) {
-                    objPosItr = objCtrl.DictObjPositionsCB[obj.name];
+                    objPosCB = objCtrl.DictObjPositionsCB[obj.name];
                 }
                 else {
-                    objPosItr = obj.transform.position;
+                    objPosCB = obj.transform.position;
                 }
-                pX_CB.text = objPosItr.x.ToString();
-                pY_CB.text = objPosItr.y.ToString();
-                pZ_CB.text = objPosItr.z.ToString();
+                pX_CB.text = objPosCB.x.ToString();
+                pY_CB.text = objPosCB.y.ToString();
+                pZ_CB.text = objPosCB.z.ToString();
 
                 CheckTAG(obj.tag);
             }
@@ -632,13 +632,13 @@ public class UI_levEditor : MonoBehaviour
     }
 
     private void ToggleObjectsList(Button btn) {
-        bool tf = true;
+        bool showAddList = true;
         if (!btn.name.Equals("ButtonAdd")) {
-            tf = false;
+            showAddList = false;
         }
 
-        gAddObjects.SetActive(tf);
-        gShowObjects.SetActive(!tf);
+        gAddObjects.SetActive(showAddList);
+        gShowObjects.SetActive(!showAddList);
 
         // Toggle buttoncolor to reflect the picked option
         ChangeButtonColor(btn);
@@ -683,24 +683,24 @@ public class UI_levEditor : MonoBehaviour
     // Find a match of button with same name in listMoveTo and return it
     private Button GetListMoveToButton(string objName)
     {
-        string tmp = string.Empty;
-        Button tmpButtonBL = null;
+        string buttonText = string.Empty;
+        Button button = null;
         for (int i = 0; i < listMoveTo.transform.childCount; i++) {
             Transform trsf = listMoveTo.transform.GetChild(i);
             if (trsf) {
                 Debug.Log(trsf.name);
                 Text[] texts = (trsf.gameObject.GetComponentsInChildren<Text>(true));
                 if (texts.Length > 0) {
-                    tmp = texts[0].text;
+                    buttonText = texts[0].text;
 
-                    if (tmp.Equals(objName)) {
-                        tmpButtonBL = trsf.GetComponent<Button>();
-                        return tmpButtonBL;
+                    if (buttonText.Equals(objName)) {
+                        button = trsf.GetComponent<Button>();
+                        return button;
                     }
                 }
             }            
         }
-        return tmpButtonBL;
+        return button;
     }
 
     // Moves camera in fron of selected object and also selects the object
@@ -713,11 +713,11 @@ public class UI_levEditor : MonoBehaviour
     // add advanced setting if user wishes, ie. choose which way to change story behaviour
     private void ToggleAdvancedMenu(Controller.ToggledButton mode)
     {
-        bool tf = gAdvancedChangePanel.activeSelf;
+        bool isPanelShown = gAdvancedChangePanel.activeSelf;
         Text tposAdv = buttonPosAdv.GetComponentInChildren<Text>();
         Text trotAdv = buttonRotAdv.GetComponentInChildren<Text>();
         Text tscaleAdv = buttonScaleAdv.GetComponentInChildren<Text>();
-        if (tf) {
+        if (isPanelShown) {
             gAdvancedChangePanel.SetActive(false);
             tposAdv.text = "+";
             trotAdv.text = "+";
@@ -954,17 +954,17 @@ public class UI_levEditor : MonoBehaviour
         float num = 0;
         if (float.TryParse(value, out num)) {
             Debug.Log("Rotation " + axis + " value: " + num);
-            Vector3 oldPos = objCtrl.SelectedObj.transform.eulerAngles;
+            Vector3 oldRot = objCtrl.SelectedObj.transform.eulerAngles;
             if (objCtrl.IsObjSelected) {
                 switch (axis) {
                     case "X":
-                        objCtrl.SelectedObj.transform.rotation = Quaternion.Euler(num, oldPos.y, oldPos.z);
+                        objCtrl.SelectedObj.transform.rotation = Quaternion.Euler(num, oldRot.y, oldRot.z);
                         break;
                     case "Y":
-                        objCtrl.SelectedObj.transform.rotation = Quaternion.Euler(oldPos.x, num, oldPos.z);
+                        objCtrl.SelectedObj.transform.rotation = Quaternion.Euler(oldRot.x, num, oldRot.z);
                         break;
                     case "Z":
-                        objCtrl.SelectedObj.transform.rotation = Quaternion.Euler(oldPos.x, oldPos.y, num);
+                        objCtrl.SelectedObj.transform.rotation = Quaternion.Euler(oldRot.x, oldRot.y, num);
                         break;
                     default:
                         break;
@@ -977,17 +977,17 @@ public class UI_levEditor : MonoBehaviour
     {
         float num = 0;
         if (float.TryParse(value, out num)) {
-            Vector3 oldPos = objCtrl.SelectedObj.transform.localScale;
+            Vector3 oldScale = objCtrl.SelectedObj.transform.localScale;
             if (objCtrl.IsObjSelected) {
                 switch (axis) {
                     case "X":
-                        objCtrl.SelectedObj.transform.localScale = new Vector3(num, oldPos.y, oldPos.z);
+                        objCtrl.SelectedObj.transform.localScale = new Vector3(num, oldScale.y, oldScale.z);
                         break;
                     case "Y":
-                        objCtrl.SelectedObj.transform.localScale = new Vector3(oldPos.x, num, oldPos.z);
+                        objCtrl.SelectedObj.transform.localScale = new Vector3(oldScale.x, num, oldScale.z);
                         break;
                     case "Z":
-                        objCtrl.SelectedObj.transform.localScale = new Vector3(oldPos.x, oldPos.y, num);
+                        objCtrl.SelectedObj.transform.localScale = new Vector3(oldScale.x, oldScale.y, num);
                         break;
                     default:
                         break;
@@ -1094,8 +1094,8 @@ public class UI_levEditor : MonoBehaviour
 
     private bool IsInputFieldSelected()
     {
-        GameObject tmp = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
-        if (tmp != null && tmp.GetComponentInChildren<InputField>() != null) {
+        GameObject selected = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
+        if (selected != null && selected.GetComponentInChildren<InputField>() != null) {
             return true;
         }
         return false;
@@ -1177,18 +1177,18 @@ public class UI_levEditor : MonoBehaviour
         }
         else if (value.Equals("scale")) {
             Vector3 v = objCtrl.DictObjOriginalScale[obj.name];
-            Vector3 objPos = obj.transform.localScale;
+            Vector3 objScale = obj.transform.localScale;
             if (axis.Equals("x")) {
-                objPos.x = v.x;
-                obj.transform.localScale = objPos;
+                objScale.x = v.x;
+                obj.transform.localScale = objScale;
             }
             else if (axis.Equals("y")) {
-                objPos.y = v.y;
-                obj.transform.localScale = objPos;
+                objScale.y = v.y;
+                obj.transform.localScale = objScale;
             }
             else if (axis.Equals("z")) {
-                objPos.z = v.z;
-                obj.transform.localScale = objPos;
+                objScale.z = v.z;
+                obj.transform.localScale = objScale;
             }
             else {
                 obj.transform.localScale = v;
@@ -1196,18 +1196,18 @@ public class UI_levEditor : MonoBehaviour
         }
         else if (value.Equals("rot")) {
             Vector3 v = objCtrl.DictObjOriginalRot[obj.name];
-            Vector3 objPos = obj.transform.rotation.eulerAngles;
+            Vector3 objRot = obj.transform.rotation.eulerAngles;
             if (axis.Equals("x")) {
-                objPos.x = v.x;
-                obj.transform.rotation = Quaternion.Euler(objPos);
+                objRot.x = v.x;
+                obj.transform.rotation = Quaternion.Euler(objRot);
             }
             else if (axis.Equals("y")) {
-                objPos.y = v.y;
-                obj.transform.rotation = Quaternion.Euler(objPos);
+                objRot.y = v.y;
+                obj.transform.rotation = Quaternion.Euler(objRot);
             }
             else if (axis.Equals("z")) {
-                objPos.z = v.z;
-                obj.transform.rotation = Quaternion.Euler(objPos);
+                objRot.z = v.z;
+                obj.transform.rotation = Quaternion.Euler(objRot);
             }
             else {
                 obj.transform.rotation = Quaternion.Euler(v);
@@ -1287,13 +1287,13 @@ public class UI_levEditor : MonoBehaviour
     private void InitAudioSelectionCanvas()
     {
         audioTab = GameObject.Find("AudioSelect");
-        bool audioBool = isThereAudio();
+        bool hasAudio = isThereAudio();
         // Get audio files
         audioFiles = getAudioFiles();
         pickAudio.options.Clear();
         // And add them to dropdown menu
-        foreach (string ff in audioFiles) {
-            pickAudio.options.Add(new Dropdown.OptionData() { text = Path.GetFileName(ff) });
+        foreach (string file in audioFiles) {
+            pickAudio.options.Add(new Dropdown.OptionData() { text = Path.GetFileName(file) });
         }
 
         Button[] buttons = audioTab.GetComponentsInChildren<Button>();
@@ -1302,14 +1302,14 @@ public class UI_levEditor : MonoBehaviour
                 case "ListenButton":            // Listen button, also works as stop button
                     listenButton = b;
                     listenButton.onClick.RemoveAllListeners();
-                    if (audioBool) {
+                    if (hasAudio) {
                         listenButton.onClick.AddListener(turnOnAudioTest);
                     }
                     break;
                 case "SelectButton":            // Select button for changing audio of object
                     selectButton = b;
                     selectButton.onClick.RemoveAllListeners();
-                    if (audioBool) {
+                    if (hasAudio) {
                         selectButton.onClick.AddListener(selectChosenAudio);
                     }
                     break;
@@ -1323,22 +1323,22 @@ public class UI_levEditor : MonoBehaviour
     private void selectChosenAudio()
     {
         WWW aClip = new WWW("file://" + audioFiles[pickAudio.value]);
-        GameObject x = objCtrl.SelectedObj;
-        AudioSource audio = x.GetComponent<AudioSource>();
+        GameObject obj = objCtrl.SelectedObj;
+        AudioSource audio = obj.GetComponent<AudioSource>();
         if (audio == null) {
             Debug.LogError("CANT HAPPEN");
         }
         else {
             Debug.LogWarning("Audio source audio clip changed");
-            x.GetComponent<MusicScript>().audioPath = Path.GetFileName(audioFiles[pickAudio.value]);
+            obj.GetComponent<MusicScript>().audioPath = Path.GetFileName(audioFiles[pickAudio.value]);
         }
     }
 
     private void turnOnAudioTest()
     {
         WWW aClip = new WWW("file://" + audioFiles[pickAudio.value]);
-        GameObject x = objCtrl.SelectedObj;
-        AudioSource audio = x.GetComponent<AudioSource>();
+        GameObject obj = objCtrl.SelectedObj;
+        AudioSource audio = obj.GetComponent<AudioSource>();
         if (audio == null) {
             Debug.LogWarning("No audio source");
         }
@@ -1366,8 +1366,8 @@ public class UI_levEditor : MonoBehaviour
 
     private bool isThereAudio() {
         if (objCtrl.IsObjSelected) {
-            GameObject x = objCtrl.SelectedObj;
-            if (x.GetComponent<AudioSource>() != null) {
+            GameObject obj = objCtrl.SelectedObj;
+            if (obj.GetComponent<AudioSource>() != null) {
                 return true;
             }
             return false;
