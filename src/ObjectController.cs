@@ -14,7 +14,7 @@ public class ObjectController : MonoBehaviour {
     public float rotateSpeed = 50.0f;
     public float scaleSpeed = 25.0f;
     private float speedMultiplier = 1.0f;
-    private float speedMult = 0.02f;
+    private float speedMultiplierStep = 0.02f;
 
     public float objectAddDistance = 2.0f;
 
@@ -201,9 +201,9 @@ public class ObjectController : MonoBehaviour {
         //Move the selected object
         if (isObjSelected) {
             bool isTextBoxSelected = false;
-            GameObject selObj = EventSystem.current.currentSelectedGameObject;
+            GameObject selectedUI = EventSystem.current.currentSelectedGameObject;
             //Allow keybooard input only when text input field is not selected
-            if (selObj != null && selObj.GetComponentInChildren<InputField>() != null) {
+            if (selectedUI != null && selectedUI.GetComponentInChildren<InputField>() != null) {
                 isTextBoxSelected = true;
             }
 
@@ -270,17 +270,17 @@ public class ObjectController : MonoBehaviour {
 
     void IncreaseSpeedMultiplier(bool buttonPressed) {
         if (buttonPressed) {
-            speedMult *= 1.005f;
-            speedMultiplier += speedMult;
+            speedMultiplierStep *= 1.005f;
+            speedMultiplier += speedMultiplierStep;
 
             if (speedMultiplier > 25) {
                 speedMultiplier = 25;
-                speedMult = 0.02f;
+                speedMultiplierStep = 0.02f;
             }
         }
         else {
             speedMultiplier = 1.01f;
-            speedMult = 0.02f;
+            speedMultiplierStep = 0.02f;
         }
     }
 
@@ -388,8 +388,8 @@ public class ObjectController : MonoBehaviour {
     public void DeleteSelectedObject() {
         bool shouldDelete = true;
         //Allow keybooard input only when text input field is not selected
-        GameObject selObj = EventSystem.current.currentSelectedGameObject;
-        if (selObj != null && selObj.GetComponentInChildren<InputField>() != null) {
+        GameObject selectedUI = EventSystem.current.currentSelectedGameObject;
+        if (selectedUI != null && selectedUI.GetComponentInChildren<InputField>() != null) {
             shouldDelete = false;
         }
 
