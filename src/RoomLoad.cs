@@ -24,7 +24,7 @@ public class RoomLoad : MonoBehaviour {
 
     private const string audioPath = "audioPath";
 
-    private static Dictionary<string, int> cb;
+    private static Dictionary<string, int> itemKeys;
 
 	private List<GameObject> addedObjects = new List<GameObject>(); //list of all the objs
 	private Dictionary<string,Color> dicColorCB = new Dictionary<string, Color>();
@@ -140,7 +140,7 @@ public class RoomLoad : MonoBehaviour {
             if (compareString != null) {
 
                 // Caching a dictionary is a lot cheaper.
-                if (cb == null)
+                if (itemKeys == null)
                 {
                     Dictionary<string, int> dictionary = new Dictionary<string, int>(11);
                     dictionary.Add(sOrgName, 0);
@@ -154,14 +154,14 @@ public class RoomLoad : MonoBehaviour {
                     dictionary.Add(sColorCB, 8);
                     dictionary.Add("doors", 9);
                     dictionary.Add(audioPath, 10);
-                    cb = dictionary;
+                    itemKeys = dictionary;
                 }
 
-                int num;
-                if (cb.TryGetValue(compareString, out num))
+                int keyIndex;
+                if (itemKeys.TryGetValue(compareString, out keyIndex))
                 {
 
-                    switch (num)
+                    switch (keyIndex)
                     {
                         case 0:
                             originalName = itemInfo[1];
