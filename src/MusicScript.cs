@@ -10,20 +10,20 @@ public class MusicScript : MonoBehaviour {
 	[SerializeField]
 	private string colliderUser;
 	private int counter = 0;
-	private int inRange = 4;
+	private int range = 4;
 
 	void Start () {
 		if (audioPath != null) {
-			m_get = new WWW ("file://" + Application.dataPath + "/Resources/AudioFiles/" + audioPath);
+			audioDownload = new WWW ("file://" + Application.dataPath + "/Resources/AudioFiles/" + audioPath);
 		}
 
 	}
 	void Update()
 	{
 		if (GameObject.FindGameObjectWithTag ("Player") != null) {
-			if (m_get != null && m_get.isDone && once == true) {
+			if (audioDownload != null && audioDownload.isDone && once == true) {
 				Debug.LogWarning ("It is loaded");
-				audioClip = m_get.audioClip;
+				audioClip = audioDownload.audioClip;
 				audio.clip = audioClip;
 				once = false;
 			}
@@ -36,12 +36,12 @@ public class MusicScript : MonoBehaviour {
 			if (Physics.Raycast (sObject, fwd, out hit)) {
 				// The ray is cast from this object toward the player, so it hits the player only
 				// when no other collider lies between them.
-				if (hit.collider.tag == "Player" && (Distance (player, sObject) < inRange && counter == 0)) {
+				if (hit.collider.tag == "Player" && (Distance (player, sObject) < range && counter == 0)) {
 					Debug.Log ("AUDIO STARTED");
 					audio.Play ();
 					// Playback is locked after the first trigger once the downloaded clip was
 					// attached, or at once when there is no path to download
-					if (once == false || m_get == null) {
+					if (once == false || audioDownload == null) {
 						counter = 1;
 
 					}
@@ -60,7 +60,7 @@ public class MusicScript : MonoBehaviour {
 
 	private RaycastHit hit;
 
-	private WWW m_get;
+	private WWW audioDownload;
 
 	void playMusic()
 	{
