@@ -11,7 +11,7 @@ public class modelImportingExample : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        btn.onClick.AddListener(askForFileInput);
+        btn.onClick.AddListener(loadAllModels);
 	}
 	
 	// Update is called once per frame
@@ -19,7 +19,7 @@ public class modelImportingExample : MonoBehaviour {
 
 	}
 
-    void askForFileInput()
+    void loadAllModels()
     {
         string[] filesInDir = getFiles();
         foreach(string s in filesInDir)
@@ -33,8 +33,8 @@ public class modelImportingExample : MonoBehaviour {
 
     string[] getFiles()
     {
-        string files = Application.dataPath + "/Resources/models";
-        string[] allfiles = Directory.GetFiles(files, "*.obj");
+        string modelsPath = Application.dataPath + "/Resources/models";
+        string[] allfiles = Directory.GetFiles(modelsPath, "*.obj");
         return allfiles;
     }
 }
