@@ -92,7 +92,7 @@ public class PopUpSaveBuilder : MonoBehaviour {
             return;
         }
 
-        string filename = CheckName(inputName.text);
+        string filename = GetFreeName(inputName.text);
         
         EnvironmentGeneration envGeneration = FindObjectOfType<EnvironmentGeneration>();
         saveLevel.SaveEnvironment(envGeneration.ListCurrentEnvironment, envGeneration.DictUnitDoors,
@@ -116,16 +116,16 @@ public class PopUpSaveBuilder : MonoBehaviour {
         }
     }
 
-    private string CheckName(string text)
+    private string GetFreeName(string text)
     {
-        string temp = text;
+        string freeName = text;
         int cnt = 0;
-        while (File.Exists(path + temp + ".lvl"))
+        while (File.Exists(path + freeName + ".lvl"))
         {
-            temp = text + cnt;
+            freeName = text + cnt;
             cnt++;
         }
-        return temp;
+        return freeName;
     }
 
     public void ClosePopUp()
