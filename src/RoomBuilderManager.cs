@@ -309,7 +309,7 @@ public class RoomBuilderManager : MonoBehaviour
         if (Input.GetKey(keyCodeSelectExit) && waitTime > 1.0f) 
         {
             startTime = Time.time;
-            Ray mouseRay = mainCamera.GetComponent<Camera>().ScreenPointToRay(Input.mousePosition);
+            Ray mouseRay = mainCamera.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
             if (Physics.Raycast(mouseRay, out hit))
             {
