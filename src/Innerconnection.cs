@@ -24,11 +24,11 @@ public class Innerconnection : MonoBehaviour {
 
 
 			// show exitvector:
-			float lengthStart = 0.05F;
-			float lengthEnd = 0.05F;
+			float widthStart = 0.05F;
+			float widthEnd = 0.05F;
 			
 			blue = cube.gameObject.AddComponent<LineRenderer>();
-			blue.SetWidth(lengthStart,lengthEnd);
+			blue.SetWidth(widthStart,widthEnd);
 			
 			blue.SetVertexCount(2);
 			blue.GetComponent<Renderer>().enabled = true;
